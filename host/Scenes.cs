@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// The host's scene table: for each scene the code loads, the root objects it holds, the data files
+/// of their TextAsset fields and the button listeners the inspector would have wired.
+/// </summary>
+public static partial class Scenes
+{
+	static readonly Dictionary<string, Action> table = new Dictionary<string, Action>
+	{
+		{ "presplash", PreSplashScene },
+		{ "splash", SplashScene },
+	};
+
+	/// <summary>Builds a scene; false when the table does not hold it.</summary>
+	public static bool Build(string name)
+	{
+		Action build;
+		if (!table.TryGetValue(name, out build))
+			return false;
+		Engine.BeginSceneBuild();
+		if (GameData.Instance == null)
+			PersistentObjects();
+		build();
+		foreach (GameObject root in new List<GameObject>(Engine.AllObjects()))
+			if (root.transform.parent == null)
+				Wiring.Wire(root);
+		Engine.EndSceneBuild();
+		return true;
+	}
+
+	/// <summary>The path of a file in data/.</summary>
+	public static string DataPath(string file)
+	{
+		return Path.Combine(AppContext.BaseDirectory, "data", file);
+	}
+
+	static TextAsset Asset(string file)
+	{
+		return new TextAsset(File.ReadAllText(DataPath(file)));
+	}
+
+	static T Add<T>(string name, Transform parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.SetParent(parent);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	/// <summary>A button named <paramref name="name"/> under <paramref name="parent"/> that runs the listener.</summary>
+	static Button Button(string name, Transform parent, UnityAction onClick)
+	{
+		Button button = Add<Button>(name, parent);
+		button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	static Button On(GameObject go, UnityAction onClick)
+	{
+		Button button = go.GetComponent<Button>() ?? go.AddComponent<Button>();
+		button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	static Text Label(string name, Transform parent, string text)
+	{
+		Text label = Add<Text>(name, parent);
+		label.text = text;
+		return label;
+	}
+
+	/// <summary>The singletons every scene relies on; their own Awake keeps them across scenes.</summary>
+	static void PersistentObjects()
+	{
+		Add<GameData>("GameData").XMLAddress = "file://" + DataPath("MonsterData.xml");
+
+		BattleData battleData = Add<BattleData>("BattleData");
+		battleData.defaultXMLAsset = Asset("BattleData.xml");
+		battleData.externalXMLUrl = "file://" + DataPath("BattleData.xml");
+
+		MonsterDatabase monsters = Add<MonsterDatabase>("MonsterDatabase");
+		monsters.monsterDataXmlTextAsset = Asset("MonsterData.xml");
+		monsters.monsterSpriteDatabase = ScriptableObject.CreateInstance<MonsterSpriteDatabase>();
+		monsters.monsterSpriteDatabase.monsterDataXMLTextAsset = monsters.monsterDataXmlTextAsset;
+		monsters.monsterSpriteDatabase.monsterSpriteList = new List<MonsterSpriteData>();
+		monsters.monsterSpriteDatabase.LoadXML();
+
+		UpgradeDatabase upgrades = Add<UpgradeDatabase>("UpgradeDatabase");
+		upgrades.upgradeXML = Asset("UpgradeData.xml");
+		upgrades.externalUrl = "file://" + DataPath("UpgradeData.xml");
+
+		Add<SceneSwitcher>("SceneSwitcher");
+		Add<SfxHelper>("SfxHelper");
+		BGMHelper bgm = Add<BGMHelper>("BGMHelper");
+		bgm.defaultBGMName = "title";
+		bgm.bgmList = new List<BGMSoundData>();
+		foreach (string track in new[] { "title", "town", "battle", "boss" })
+			bgm.bgmList.Add(new BGMSoundData { bgmName = track, bgmFile = new AudioClip { name = track } });
+		Add<AnalyticCache>("AnalyticCache");
+		Add<SaveDataManager>("SaveDataManager");
+		Add<UnityAdsHelper>("UnityAdsHelper");
+		Add<XMLWebLoader>("XMLWebLoader");
+		Add<GameServiceHandler>("GameServiceHandler");
+	}
+
+	static void PreSplashScene()
+	{
+		PreSplash pre = Add<PreSplash>("PreSplash");
+		Transform root = pre.transform;
+		pre.battleDataToggle = Add<Toggle>("battleData", root);
+		pre.battleDataToggle.onValueChanged.AddListener(pre.SetBattleDataXML);
+		pre.monsterDataToggle = Add<Toggle>("monsterData", root);
+		pre.monsterDataToggle.onValueChanged.AddListener(pre.SetMonsterDataXML);
+		pre.upgradeDataToggle = Add<Toggle>("upgradeData", root);
+		pre.upgradeDataToggle.onValueChanged.AddListener(pre.SetUpgradeDataXML);
+		pre.debugToggle = Add<Toggle>("debug", root);
+		pre.debugToggle.onValueChanged.AddListener(pre.SetDebugMode);
+		pre.languageText = Label("language", root, "");
+		LanguageChanger changer = Add<LanguageChanger>("changeLanguage", root);
+		On(changer.gameObject, () => { changer.ChangeLanguage(); pre.SetText(); });
+		Button("start", root, pre.GoToSplash);
+		Add<BackResponder>("BackResponder").backResponse = BackResponses.QUIT;
+	}
+
+	static void SplashScene()
+	{
+		SplashManager splash = Add<SplashManager>("SplashManager");
+		splash.tapAnywhereHandler = Button("tapAnywhere", splash.transform, splash.GoToTown).gameObject;
+		TitleScreenAnimation title = Add<TitleScreenAnimation>("TitleScreen", splash.transform);
+		splash.titleScreenAnim = title;
+		title.loadingText = Label("loadingText", title.transform, "Loading...");
+		title.tapAnywhere = Label("tapAnywhereText", title.transform, "Tap anywhere");
+		Add<BGMPlayer>("BGMPlayer").bgmState = BGMState.PLAY;
+		Add<BackResponder>("BackResponder").backResponse = BackResponses.QUIT;
+	}
+}
