@@ -48,7 +48,7 @@ namespace UnityEngine
             Input.NextFrame();
             Time.Advance(dt);
             Flush();
-            MonoBehaviour[] scripts = objects.ToArray().SelectMany(go => go.comps.OfType<MonoBehaviour>()).ToArray();
+            MonoBehaviour[] scripts = objects.SelectMany(go => go.comps.OfType<MonoBehaviour>()).ToArray();
             foreach (MonoBehaviour b in scripts)
                 if (b.live && !b.started) { b.started = true; Send(b, "Start"); }
             foreach (MonoBehaviour b in scripts)
