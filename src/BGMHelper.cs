@@ -241,10 +241,11 @@ public class BGMHelper : MonoBehaviour
 
     private void DoFadeIn(AudioClip clip)
     {
-        if (fadeoutTween != null) { fadeoutTween.Kill(false); }
-        // DOFade(0).From() runs from 0 up to the current volume, so the fade-in always ends at 1.
-        // For example, fadeInDuration 2 goes from 0 to 1 over 2 s.
-        ac.volume = 1;
+        // Completing a running fade-out stops its source, which may be the other one after a crossfade.
+        if (fadeoutTween != null) { fadeoutTween.Kill(true); }
+        // DOFade(0).From() runs from 0 up to the current volume, so the fade-in ends at Volume.
+        // For example, fadeInDuration 2 goes from 0 to Volume over 2 s.
+        ac.volume = volume;
         ac.clip = clip;
         ac.Play();
 
@@ -257,7 +258,7 @@ public class BGMHelper : MonoBehaviour
         fadeoutTween = ac.DOFade(0, fadeOutDuration).SetEase(fadeOutEase).OnComplete(() =>
         {
             // The volume is reset after the fade to 0 so the next Play on this source is audible.
-            ac.volume = 1;
+            ac.volume = volume;
             ac.Stop();
         });
     }
@@ -283,17 +284,18 @@ public class BGMHelper : MonoBehaviour
             ac.Stop();
         }
         ac.clip = newclip;
+        ac.volume = volume;
         ac.Play();
 
-        // This tween is not stored, so later Kill calls do not reach it. It always finishes and
-        // then stops the old source.
-        oldSource.DOFade(0, crossfadeDuration).SetEase(crossfadeEase).OnComplete(() =>
+        // Both tweens are stored, so a crossfade started before they end kills them and the new
+        // track is not faded out and stopped.
+        fadeoutTween = oldSource.DOFade(0, crossfadeDuration).SetEase(crossfadeEase).OnComplete(() =>
         {
-            oldSource.volume = 1;
+            oldSource.volume = volume;
             oldSource.Stop();
         });
-        // The new source rises from 0 to its current volume over the same duration.
-        ac.DOFade(0, crossfadeDuration).From().SetEase(crossfadeEase);
+        // The new source rises from 0 to Volume over the same duration.
+        fadeInTween = ac.DOFade(0, crossfadeDuration).From().SetEase(crossfadeEase);
     }
 
 }

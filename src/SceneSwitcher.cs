@@ -1,6 +1,6 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DG.Tweening;
 
 /// <summary>
 /// Loads scenes behind a fade: the cover fades in, the scene loads, then the cover fades out.
@@ -44,8 +44,7 @@ public class SceneSwitcher : MonoBehaviour
     }
 
     /// <summary>
-    /// A call made while a transition runs is ignored. The fades ignore Time.timeScale, so a
-    /// paused battle can still leave.
+    /// A call made while a transition runs is ignored.
     /// </summary>
     public void SwitchScene(string sceneName)
     {
@@ -55,20 +54,33 @@ public class SceneSwitcher : MonoBehaviour
         }
         hasTransition = true;
         fadeCanvas.blocksRaycasts = true;
+        StartCoroutine(Transition(sceneName));
+    }
 
-        fadeCanvas.DOFade(1, fadeOutDuration).SetUpdate(true).OnComplete(() =>
+    IEnumerator Transition(string sceneName)
+    {
+        yield return StartCoroutine(Fade(0, 1, fadeOutDuration));
+        SceneManager.LoadScene(sceneName);
+        yield return StartCoroutine(Fade(1, 0, fadeInDuration));
+
+        hasTransition = false;
+        fadeCanvas.blocksRaycasts = false;
+        if (onTransitionFinished != null)
         {
-            SceneManager.LoadScene(sceneName);
+            onTransitionFinished();
+        }
+    }
 
-            fadeCanvas.DOFade(0, fadeInDuration).SetUpdate(true).OnComplete(() =>
-            {
-                hasTransition = false;
-                fadeCanvas.blocksRaycasts = false;
-                if (onTransitionFinished != null)
-                {
-                    onTransitionFinished();
-                }
-            });
-        });
+    /// <summary>
+    /// Runs on unscaled time, so a paused battle (timeScale 0) can still leave.
+    /// </summary>
+    IEnumerator Fade(float from, float to, float duration)
+    {
+        for (float t = 0; t < duration; t += Time.unscaledDeltaTime)
+        {
+            fadeCanvas.alpha = Mathf.Lerp(from, to, t / duration);
+            yield return null;
+        }
+        fadeCanvas.alpha = to;
     }
 }

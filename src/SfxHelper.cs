@@ -2,18 +2,19 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Plays short sound effects by name. Each call is a one-shot on the same AudioSource, so
-/// overlapping or rapidly repeated calls just layer the clip.
+/// Plays short sound effects by name through a small pool of AudioSources, taken in turn, so
+/// overlapping or rapidly repeated calls only cut off the oldest sound still playing.
 /// </summary>
-[RequireComponent(typeof(AudioSource))]
 public class SfxHelper : MonoBehaviour
 {
     public static SfxHelper Instance;
 
-    private AudioSource audioSource;
-
     public List<SfxSoundData> sfxList;
     private Dictionary<string, AudioClip> sfxDictionary;
+
+    public int sourceCount = 6;
+    private List<AudioSource> sources;
+    private int nextSource;
 
     void Awake()
     {
@@ -25,7 +26,12 @@ public class SfxHelper : MonoBehaviour
         Instance = this;
         DontDestroyOnLoad(this);
 
-        audioSource = GetComponent<AudioSource>();
+        sources = new List<AudioSource>();
+        for (int i = 0; i < sourceCount; i++)
+        {
+            sources.Add(gameObject.AddComponent<AudioSource>());
+        }
+
         // A repeated sfxName keeps the last entry's clip.
         sfxDictionary = new Dictionary<string, AudioClip>();
         foreach (var sfx in sfxList)
@@ -46,7 +52,13 @@ public class SfxHelper : MonoBehaviour
                 Debug.Log("sfx not found: " + sfxName);
             return;
         }
-        audioSource.PlayOneShot(clip, volume);
+
+        AudioSource source = sources[nextSource];
+        nextSource = (nextSource + 1) % sources.Count;
+        source.Stop();
+        source.clip = clip;
+        source.volume = volume;
+        source.Play();
     }
 
     /// <summary>
