@@ -26,6 +26,10 @@ public static partial class Scenes
 		Engine.BeginSceneBuild();
 		if (GameData.Instance == null)
 			PersistentObjects();
+		// The monster database reads the pre-splash's choice of XML source when it is enabled, and
+		// the splash waits for its report, so it comes with the first scene after the pre-splash.
+		if (MonsterDatabase.Instance == null && name != "presplash")
+			MonsterDatabaseObject();
 		build();
 		foreach (GameObject root in new List<GameObject>(Engine.AllObjects()))
 			if (root.transform.parent == null)
@@ -84,19 +88,17 @@ public static partial class Scenes
 		battleData.defaultXMLAsset = Asset("BattleData.xml");
 		battleData.externalXMLUrl = "file://" + DataPath("BattleData.xml");
 
-		MonsterDatabase monsters = Add<MonsterDatabase>("MonsterDatabase");
-		monsters.monsterDataXmlTextAsset = Asset("MonsterData.xml");
-		monsters.monsterSpriteDatabase = ScriptableObject.CreateInstance<MonsterSpriteDatabase>();
-		monsters.monsterSpriteDatabase.monsterDataXMLTextAsset = monsters.monsterDataXmlTextAsset;
-		monsters.monsterSpriteDatabase.monsterSpriteList = new List<MonsterSpriteData>();
-		monsters.monsterSpriteDatabase.LoadXML();
-
 		UpgradeDatabase upgrades = Add<UpgradeDatabase>("UpgradeDatabase");
 		upgrades.upgradeXML = Asset("UpgradeData.xml");
 		upgrades.externalUrl = "file://" + DataPath("UpgradeData.xml");
 
 		Add<SceneSwitcher>("SceneSwitcher");
-		Add<SfxHelper>("SfxHelper");
+		SfxHelper sfx = Add<SfxHelper>("SfxHelper");
+		sfx.sfxList = new List<SfxSoundData>();
+		foreach (string sound in new[] { "battle-start", "bomb", "boss", "click", "combo", "comboUp", "damageUp", "die", "eggCrack",
+			"getTreasure", "hit", "pet-attack", "player-die", "potion", "preresult-lose", "preresult-win", "ready-battle",
+			"resultframe-show", "roar", "soul-coin", "soul-exp", "title-sword" })
+			sfx.sfxList.Add(new SfxSoundData { sfxName = sound, sfxFile = new AudioClip { name = sound } });
 		BGMHelper bgm = Add<BGMHelper>("BGMHelper");
 		bgm.defaultBGMName = "title";
 		bgm.bgmList = new List<BGMSoundData>();
@@ -107,6 +109,16 @@ public static partial class Scenes
 		Add<UnityAdsHelper>("UnityAdsHelper");
 		Add<XMLWebLoader>("XMLWebLoader");
 		Add<GameServiceHandler>("GameServiceHandler");
+	}
+
+	static void MonsterDatabaseObject()
+	{
+		MonsterDatabase monsters = Add<MonsterDatabase>("MonsterDatabase");
+		monsters.monsterDataXmlTextAsset = Asset("MonsterData.xml");
+		monsters.monsterSpriteDatabase = ScriptableObject.CreateInstance<MonsterSpriteDatabase>();
+		monsters.monsterSpriteDatabase.monsterDataXMLTextAsset = monsters.monsterDataXmlTextAsset;
+		monsters.monsterSpriteDatabase.monsterSpriteList = new List<MonsterSpriteData>();
+		monsters.monsterSpriteDatabase.LoadXML();
 	}
 
 	static void PreSplashScene()

@@ -41,7 +41,15 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool ignoreListenerPause { get; set; }
         public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        AudioClip announced;
+        /// <summary>There is no speaker: a source that starts a clip other than its last one prints a line.</summary>
+        public void Play()
+        {
+            isPlaying = true;
+            if (clip != null && clip != announced)
+                Debug.Log("Audio: " + gameObject.name + " plays " + clip.name);
+            announced = clip;
+        }
         public void Stop() => isPlaying = false;
         public void Pause() => isPlaying = false;
         public void UnPause() => isPlaying = true;
