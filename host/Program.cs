@@ -28,14 +28,14 @@ public static class Program
 		string line;
 		while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
 			Command(line);
-		if (!Engine.quitRequested)
-			Command("quit");
+		Command("quit");
 		return 0;
 	}
 
 	/// <summary>Starts the player on a scene, as Unity does with the first scene of the build.</summary>
 	public static void Start(string scene, int seed)
 	{
+		quitted = false;
 		UnityEngine.Random.InitState(seed);
 		Engine.sceneBuilder = Scenes.Build;
 		UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
@@ -48,6 +48,8 @@ public static class Program
 		for (int i = 0, n = Mathf.CeilToInt(seconds / FrameStep - 0.001f); i < n && !Engine.quitRequested; i++)
 			Engine.Step(FrameStep);
 	}
+
+	static bool quitted;
 
 	/// <summary>Carries out one command line, then runs one frame.</summary>
 	public static void Command(string line)
@@ -99,8 +101,12 @@ public static class Program
 				Call(arg);
 				break;
 			case "quit":
-				Engine.Quit();
-				Engine.quitRequested = true;
+				if (!quitted)
+				{
+					Engine.Quit();
+					Console.WriteLine("Quit.");
+				}
+				quitted = Engine.quitRequested = true;
 				return;
 			default:
 				Console.WriteLine("Unknown command: " + parts[0]);

@@ -4,6 +4,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using I2.Loc;
 
 /// <summary>
 /// The host's scene table: for each scene the code loads, the root objects it holds, the data files
@@ -136,7 +137,15 @@ public static partial class Scenes
 		pre.languageText = Label("language", root, "");
 		LanguageChanger changer = Add<LanguageChanger>("changeLanguage", root);
 		On(changer.gameObject, () => { changer.ChangeLanguage(); pre.SetText(); });
-		Button("start", root, pre.GoToSplash);
+		SetLanguage english = Add<SetLanguage>("english", root);
+		english._Language = "English";
+		On(english.gameObject, () => { english.ApplyLanguage(); pre.SetText(); });
+		Button start = Button("start", root, pre.GoToSplash);
+		start.gameObject.AddComponent<ButtonSfxHelper>().sfxName = "click";
+		ButtonClickLogger logger = start.gameObject.AddComponent<ButtonClickLogger>();
+		logger.buttonCategory = "presplash";
+		logger.buttonAction = "click";
+		logger.buttonName = "start";
 		Add<BackResponder>("BackResponder").backResponse = BackResponses.QUIT;
 	}
 
