@@ -149,10 +149,12 @@ public class ChallengeDatabase : MonoBehaviour {
 		LoadChallengeValues();
 		LoadAllCompletedChallenge();
 
-		// Saved right after so any newly picked slot survives a restart.
+		// Saved right after so any newly picked slot and its reset counter survive a restart and
+		// the reload in OnEnable.
 		SetInitialChallenge();
 
 		SaveActiveChallengeIndex();
+		SaveChallengeValues();
 	}
 
 	/// <summary>

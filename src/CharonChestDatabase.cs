@@ -22,7 +22,8 @@ public class CharonChestDatabase : MonoBehaviour {
 	}
 
 	public int GetCoinReward(int level){
-		return 9999999;
+		if(level<=1) return baseCoinReward;
+		return Mathf.RoundToInt((level*level) * baseCoinReward * CoinUpFactor);
 	}
 
 	/// <summary>

@@ -164,14 +164,14 @@ public class PetExpView : MonoBehaviour{
                     );
 
                     // Closures share currentExp and iterator, so each tween reads them when it
-                    // plays, not when the sequence is built.
+                    // plays; the end value is read now, so it is indexed by this pass instead.
                     sequence.Join(DOTween.To(
                         ()  => currentExp,
                         x   => { 
                                     currentExp = x;
                                     OnPetFillTextUpdate(currentExp, targets[iterator]);
                         },
-                        targets[iterator],
+                        targets[targets.Length - 1 - iterateCount],
                         0.5f
                         ).SetEase(Ease.InQuad)
                     );
@@ -212,7 +212,7 @@ public class PetExpView : MonoBehaviour{
                                     currentExp = x;
                                     OnPetFillTextUpdate(currentExp, targets[iterator]);
                         },
-                        targets[iterator],
+                        targets[targets.Length - 1 - iterateCount],
                         0.5f
                         ).SetEase(Ease.InQuad)
                     );
