@@ -235,9 +235,9 @@ public class BattleData : MonoBehaviour
 							data.monsterHpExpFactor, 
 							data.monsterHpPowerFactor);
 
-		bonusStatData.SetData(	data.bossBonusComboMultiplier,
+		bonusStatData.SetData(	data.bossBonusMaxHP,
 								data.bossBonusMaxATK,
-								data.bossBonusMaxHP);
+								data.bossBonusComboMultiplier);
 
 		bossMultiplier.SetData(	data.bossHPMultiplier,
 								data.bossDamageMultiplier,
