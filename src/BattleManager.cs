@@ -242,7 +242,6 @@ public class BattleManager : MonoBehaviour
             // The tutorial ends here with a fixed 3 stars instead of going through the result
             // popup.
             if (onGameOver != null) onGameOver(floorManager.currentFloorIndex, 3);
-            GameData.Instance.tutorialDoneCount++;
         }
         else if (cutsceneName.Equals("antidead"))
         {
