@@ -204,6 +204,7 @@ public class MapViewManager : BaseWindow
             oldIsland.ResetIslandView();
             oldIsland.gameObject.SetActive(false);
             EnableNavigation();
+            if (onComplete != null) onComplete();
         });
 
         // The banner changes at the start of the slide, not when it ends.

@@ -181,6 +181,7 @@ public class MercenaryDatabase : MonoBehaviour {
         //load everything
         foreach (MercenaryData m in mercenaryList)
         {
+            lastCalledTime = time; // a mercenary with no saved time gets no offline time
             //load unlock state
             m.unlocked = ObscuredPrefs.GetInt("mercenary" + m.ID + "UnlockData", 0) == 1;
             //load hunt reward
