@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Potion shop, one potion at a time. A potion costs its XML price in coins and is stocked up to
-/// PotionDatabase.maxOwnedPot.
+/// PotionDatabase.maxOwnedPot; a potion priced 0 (the battle tutorial's) is not for sale.
 /// </summary>
 public class ShopManager : BaseWindow
 {
@@ -18,7 +18,7 @@ public class ShopManager : BaseWindow
 
     private List<PotionData> PotionList
     {
-        get { return PotionDatabase.Instance.potionList; }
+        get { return PotionDatabase.Instance.potionList.FindAll(x => x.specs.price > 0); }
     }
 
     protected override void OnShowStart()
