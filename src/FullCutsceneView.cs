@@ -122,7 +122,7 @@ public class FullCutsceneView : MonoBehaviour
 
 		switch(effect)
 		{
-			case CUTSCENE_EFFECT.NONE:
+			case CUTSCENE_EFFECT.SHAKE:
 			ret = rootView.transform.DOShakePosition(0.75f, 20f, 50, 100f);
 			break;
 		}

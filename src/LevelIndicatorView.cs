@@ -71,6 +71,7 @@ public class LevelIndicatorView : MonoBehaviour {
 			sqn.Insert(interval, item.transform.DOScale(0, 0.3f).From().SetEase(Ease.OutBack));
 			interval += 0.1f;
 		}
+		sqn.OnComplete(onComplete);
 	}
 
 	/// <summary>
