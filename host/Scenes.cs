@@ -16,6 +16,8 @@ public static partial class Scenes
 	{
 		{ "presplash", PreSplashScene },
 		{ "splash", SplashScene },
+		{ "battle", BattleScene },
+		{ "town", TownScene },
 	};
 
 	/// <summary>Builds a scene; false when the table does not hold it.</summary>
