@@ -5,8 +5,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The rune bar: one slot per rune of the combo, the three rune buttons and the tutorial
-/// indicator over the rune to push next. Pushed runes shrink away; a wrong rune turns red. After a
-/// finished combo the next one waits nextComboWaitTime, after a failed one wrongComboWaitTime.
+/// indicator over the rune to push next. Pushed runes shrink away; a wrong rune turns red. The
+/// done and failed animations stay shorter than an enemy's death, so the next combo they call for
+/// is held back while a new enemy comes in.
 /// </summary>
 public class ComboViewController : MonoBehaviour {
     public GameObject comboRoot;
@@ -116,7 +117,7 @@ public class ComboViewController : MonoBehaviour {
         Sequence sequence = DOTween.Sequence();
         sequence
         .Append(comboRoot.transform.DOScale(1.2f, 0.3f).From().SetEase(Ease.OutBack))
-        .AppendInterval(BattleData.Instance.nextComboWaitTime)
+        .AppendInterval(0.2f)
         .AppendCallback(onComplete);
     }
 
@@ -127,7 +128,6 @@ public class ComboViewController : MonoBehaviour {
         Sequence sequence = DOTween.Sequence();
         sequence
         .Append(comboRoot.transform.DOShakePosition(0.5f, 15f, vibrato: 30))
-        .AppendInterval(BattleData.Instance.wrongComboWaitTime)
         .AppendCallback(onComplete);
     }
 }
