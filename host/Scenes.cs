@@ -85,15 +85,22 @@ public static partial class Scenes
 	/// <summary>The singletons every scene relies on; their own Awake keeps them across scenes.</summary>
 	static void PersistentObjects()
 	{
-		Add<GameData>("GameData").XMLAddress = "file://" + DataPath("MonsterData.xml");
+		GameData gameData = Add<GameData>("GameData");
+		gameData.XMLAddress = "file://" + DataPath("MonsterData.xml");
+		gameData.debugValue = 1;
 
 		BattleData battleData = Add<BattleData>("BattleData");
 		battleData.defaultXMLAsset = Asset("BattleData.xml");
 		battleData.externalXMLUrl = "file://" + DataPath("BattleData.xml");
+		battleData.zoneNames = new List<string> { "Mossy Cave", "Ember Depths", "Frozen Halls" };
 
 		UpgradeDatabase upgrades = Add<UpgradeDatabase>("UpgradeDatabase");
 		upgrades.upgradeXML = Asset("UpgradeData.xml");
 		upgrades.externalUrl = "file://" + DataPath("UpgradeData.xml");
+		upgrades.hpUpgrade = new UpgradeData { upgradeType = UpgradeType.HP };
+		upgrades.atkUpgrade = new UpgradeData { upgradeType = UpgradeType.ATK };
+		upgrades.comboUpgrade = new UpgradeData { upgradeType = UpgradeType.Combo };
+		EditorButton(upgrades, "LoadInternalXML");
 
 		Add<SceneSwitcher>("SceneSwitcher");
 		SfxHelper sfx = Add<SfxHelper>("SfxHelper");
@@ -112,6 +119,21 @@ public static partial class Scenes
 		Add<UnityAdsHelper>("UnityAdsHelper");
 		Add<XMLWebLoader>("XMLWebLoader");
 		Add<GameServiceHandler>("GameServiceHandler");
+		Add<Ixdeza.Module.Achievements.AchievementManager>("AchievementManager").achievementXML = Asset("Achievements.xml");
+		// The potions and relics as the inspector lists them, filled by their editor buttons.
+		PotionDatabase potions = Add<PotionDatabase>("PotionDatabase");
+		potions.potionDataXMLAsset = Asset("PotionDatabase.xml");
+		potions.potionList = new List<PotionData>();
+		foreach (int id in new[] { 1, 2, 3, 4, 5, 11 })
+			potions.potionList.Add(new PotionData { potionID = id });
+		EditorButton(potions, "LoadFromXML");
+		RelicDatabase relics = Add<RelicDatabase>("RelicDatabase");
+		relics.relicList = new List<RelicData>();
+		foreach (string relic in new[] { "Amber Seed", "Moon Bark", "Heart Root" })
+			relics.relicList.Add(new RelicData { relicName = relic });
+		EditorButton(relics, "AssignIDInAscending");
+		EditorButton(relics, "SetFloorReq");
+		CutsceneObjects();
 	}
 
 	static void MonsterDatabaseObject()
@@ -122,6 +144,45 @@ public static partial class Scenes
 		monsters.monsterSpriteDatabase.monsterDataXMLTextAsset = monsters.monsterDataXmlTextAsset;
 		monsters.monsterSpriteDatabase.monsterSpriteList = new List<MonsterSpriteData>();
 		monsters.monsterSpriteDatabase.LoadXML();
+		// Each monster's animation data, named as the monster; the editor buttons take the names and idle frames from it.
+		MonsterDataXML xml = XmlIO.LoadXmlFromText<MonsterDataXML>(monsters.monsterDataXmlTextAsset.text);
+		foreach (MonsterSpriteData sprite in monsters.monsterSpriteDatabase.monsterSpriteList)
+			sprite.animData = MonsterAnimation(xml.monsterDataList.Find(m => m.id == sprite.id).monsterName);
+		monsters.monsterSpriteDatabase.AssignNameFromAnimData();
+		monsters.monsterSpriteDatabase.AssignIconsAndDefault();
+	}
+
+	/// <summary>An idle and an attack clip of one frame each.</summary>
+	static AnimationData MonsterAnimation(string name)
+	{
+		AnimationData anim = ScriptableObject.CreateInstance<AnimationData>();
+		anim.animName = name;
+		anim.animationList = new List<AnimState>();
+		foreach (string clip in new[] { "idle", "attack" })
+			anim.animationList.Add(new AnimState { animName = clip, loop = clip == "idle", fps = 10, frameList = new List<Sprite> { new Sprite { name = name + "-" + clip } } });
+		return anim;
+	}
+
+	/// <summary>The cutscene manager and its full-screen view, kept together across scenes.</summary>
+	static void CutsceneObjects()
+	{
+		CutsceneManager cutscenes = Add<CutsceneManager>("CutsceneManager");
+		cutscenes.cutsceneXML = Asset("Cutscenes.xml");
+		FullCutsceneView view = Add<FullCutsceneView>("cutsceneView", cutscenes.transform);
+		view.rootView = Add<CanvasGroup>("cutscene", view.transform);
+		Transform root = view.rootView.transform;
+		view.actorName = Label("actor", root, "");
+		view.dialogText = Label("dialog", root, "");
+		view.tapScreen = Button("tapScreen", root, view.CompleteDialog);
+		view.nextButton = Button("nextDialog", root, view.CallCutsceneComplete);
+		view.skipButton = Button("skipDialog", root, view.SkipDialog);
+		view.rootView.gameObject.SetActive(false);
+	}
+
+	/// <summary>Runs an inspector button of the object, as the editor would have before the scene was saved.</summary>
+	static void EditorButton(object target, string method)
+	{
+		target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
 	}
 
 	static void PreSplashScene()

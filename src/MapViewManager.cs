@@ -45,30 +45,40 @@ public class MapViewManager : BaseWindow
         ownedPotListView.onOwnedPotListViewClosed -= HandleOnOwnedPotListViewClosed;
     }
 
+    private bool wasOpenBeforeList;
+
     private void HandleOnOwnedPotListViewClosed()
     {
-        ShowView();
+        ShowAfterList();
     }
 
     /// <summary>
     /// The map hides while the potion or monster list is open and shows again from that list's
-    /// closed event.
+    /// closed event, if it was open; the town's equip panel opens the lists too.
     /// </summary>
     private void HandleOnPotionSlotClicked(BattleData.POTION_SLOT selectedSlot)
     {
+        wasOpenBeforeList = rootView.gameObject.activeSelf;
         ownedPotListView.ShowPotionList(selectedSlot);
         HideView();
     }
 
     private void HandleOnMonsterSlotClicked(MonsterData selected)
     {
+        wasOpenBeforeList = rootView.gameObject.activeSelf;
         monsterManager.ShowMonsterListByMonster(false, selected);
         HideView();
     }
 
     private void HandleOnMonsterListViewClosed(bool fromNPC)
     {
-        ShowView();
+        ShowAfterList();
+    }
+
+    private void ShowAfterList()
+    {
+        if (wasOpenBeforeList) ShowView(); else equipManager.ShowView();
+        wasOpenBeforeList = false;
     }
 
     /// <summary>

@@ -42,7 +42,8 @@ public class NPCViewManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The egg's rarity follows the drop chances of the highest floor reached.
+    /// The egg's rarity follows the drop chances of the highest floor reached; the hatchery opens
+    /// with it.
     /// </summary>
     private void OnDailyEggAdsWatched(bool success)
     {
@@ -53,7 +54,7 @@ public class NPCViewManager : MonoBehaviour
         GameData.SaveAdswatchTime(dailyEggWatchTimeKey);
         RARITY rarity = dropChanceDatabase.GetDailyEggRarity(GameData.Instance.maxFloorReached);
         GameData.Instance.totalEggData[rarity]++;
-        hatcheryManager.ShowSelection();
+        hatcheryManager.ShowView();
     }
 
     /// <summary>

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 public class RelicManager : BaseWindow
 {
     public Text relicCountText;
+    public Text relicListText;
     public GameObject epilogView;
 
     public void CheckRelicCompleted()
@@ -25,6 +26,8 @@ public class RelicManager : BaseWindow
         base.OnShowStart();
         int found = RelicDatabase.Instance.relicList.FindAll(rd => rd.unlocked == true).Count;
         relicCountText.text = found + "/" + RelicDatabase.Instance.relicList.Count;
+        // Found relics are listed by name; the others stay unknown.
+        relicListText.text = string.Join("\n", RelicDatabase.Instance.relicList.ConvertAll(rd => rd.unlocked == true ? rd.relicName : "???").ToArray());
         epilogView.SetActive(GameData.Instance.isAllRelicCompleted);
     }
 }
