@@ -41,7 +41,7 @@ public class TownTests
 			Assert.DoesNotContain("Banner", s.Run("screen"));
 			string counting = s.Run("wait 2.7", "screen");
 			Assert.Contains("Town/banners/HatcheryBanner: Hatchery", counting);
-			Assert.DoesNotContain("coin: 1000", counting);
+			Assert.Matches(@"coinGroup/coin: [1-9]\d\d\n", counting);
 			string shown = s.Run("wait 1", "screen");
 			Assert.Contains("Town/preparation/coins/coinGroup/coin: 1000", shown);
 			foreach (string banner in new[] { "Hatchery", "Shop", "Tavern", "Training", "InfoBoard" })
