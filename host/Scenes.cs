@@ -144,7 +144,8 @@ public static partial class Scenes
 		monsters.monsterSpriteDatabase.monsterDataXMLTextAsset = monsters.monsterDataXmlTextAsset;
 		monsters.monsterSpriteDatabase.monsterSpriteList = new List<MonsterSpriteData>();
 		monsters.monsterSpriteDatabase.LoadXML();
-		// Each monster's animation data, named as the monster; the editor buttons take the names and idle frames from it.
+		// Each monster's animation data, named as the monster; the editor buttons take the names,
+		// icons and idle frames from it.
 		MonsterDataXML xml = XmlIO.LoadXmlFromText<MonsterDataXML>(monsters.monsterDataXmlTextAsset.text);
 		foreach (MonsterSpriteData sprite in monsters.monsterSpriteDatabase.monsterSpriteList)
 			sprite.animData = MonsterAnimation(xml.monsterDataList.Find(m => m.id == sprite.id).monsterName);
@@ -152,11 +153,12 @@ public static partial class Scenes
 		monsters.monsterSpriteDatabase.AssignIconsAndDefault();
 	}
 
-	/// <summary>An idle and an attack clip of one frame each.</summary>
+	/// <summary>A monster's animation data: its icon and an idle and an attack clip of one frame each.</summary>
 	static AnimationData MonsterAnimation(string name)
 	{
 		AnimationData anim = ScriptableObject.CreateInstance<AnimationData>();
 		anim.animName = name;
+		anim.portraitIcon = new Sprite { name = name + "-icon" };
 		anim.animationList = new List<AnimState>();
 		foreach (string clip in new[] { "idle", "attack" })
 			anim.animationList.Add(new AnimState { animName = clip, loop = clip == "idle", fps = 10, frameList = new List<Sprite> { new Sprite { name = name + "-" + clip } } });
