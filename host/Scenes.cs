@@ -18,6 +18,8 @@ public static partial class Scenes
 		{ "splash", SplashScene },
 		{ "battle", BattleScene },
 		{ "town", TownScene },
+		{ "tools", ToolsScene },
+		{ "map", MapScene },
 	};
 
 	/// <summary>Builds a scene; false when the table does not hold it.</summary>
@@ -149,6 +151,7 @@ public static partial class Scenes
 		logger.buttonAction = "click";
 		logger.buttonName = "start";
 		Add<BackResponder>("BackResponder").backResponse = BackResponses.QUIT;
+		ToolsButton(root);
 	}
 
 	static void SplashScene()

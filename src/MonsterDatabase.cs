@@ -932,5 +932,6 @@ public class MonsterDatabase : MonoBehaviour
             ObscuredPrefs.DeleteKey("newMonsterDataSave" + md.id);
         }
         LoadData();
+        ScanOwnedMonster();
     }
 }

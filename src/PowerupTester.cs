@@ -18,6 +18,6 @@ public class PowerupTester : MonoBehaviour {
         for (int i = 0; i < max; i++) {
             p.ownedCount--;
         }
-        Pdatabase.ReturnPotion(p, consumeCount);
+        Pdatabase.ReturnPotion(p, max);
     }
 }

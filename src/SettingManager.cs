@@ -164,8 +164,8 @@ public class SettingManager : MonoBehaviour {
 
     public void ResetPet() {
         MonsterDatabase.Instance.ResetMonsterData();
-        // Clears the equipped pet id too, so it does not point at a pet that was just reset.
-        battleData.equipedPetData.petID = string.Empty;
+        // Unequips the pet too, so it does not point at a pet that was just reset.
+        battleData.UnequipPet();
     }
 
     public void SetBossTutorialZone(string input) {
