@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using EasyEditor;
-using Ixdeza.Module.Achievements;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,7 +19,6 @@ public static partial class Scenes
 
 	static void ToolsScene()
 	{
-		ToolDatabases();
 		SettingPanels();
 		TestScripts();
 		EditorSamples();
@@ -33,28 +31,6 @@ public static partial class Scenes
 		Transform map = new GameObject("Map").transform;
 		for (int i = 0; i < 3; i++)
 			Add<MapIsland>("island" + i, map);
-	}
-
-	/// <summary>The kept databases the panels and scripts write to, unless a scene before built them.</summary>
-	static void ToolDatabases()
-	{
-		if (PotionDatabase.Instance == null)
-		{
-			PotionDatabase potions = Add<PotionDatabase>("PotionDatabase");
-			potions.potionDataXMLAsset = Asset("PotionDatabase.xml");
-			potions.potionList = new List<PotionData>();
-			foreach (PotionSpec spec in XmlIO.LoadXmlFromText<PotionDataXML>(potions.potionDataXMLAsset.text).potionSpecList)
-				potions.potionList.Add(new PotionData { potionName = spec.potionName, potionID = spec.potionID, specs = spec, dataAssigned = true, ownedCount = potions.maxOwnedPot });
-		}
-		if (RelicDatabase.Instance == null)
-		{
-			RelicDatabase relics = Add<RelicDatabase>("RelicDatabase");
-			relics.relicList = new List<RelicData>();
-			for (int i = 0; i < 3; i++)
-				relics.relicList.Add(new RelicData { relicName = "relic" + i, relicId = i, floorRequirement = (i + 1) * relics.floorDist - 1 });
-		}
-		if (AchievementManager.Instance == null)
-			Add<AchievementManager>("AchievementManager").achievementXML = Asset("Achievements.xml");
 	}
 
 	static void SettingPanels()

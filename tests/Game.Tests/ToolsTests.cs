@@ -64,9 +64,12 @@ public class ToolsTests
 			s.Run("click enableEpilog");
 			Assert.True(ObscuredPrefs.GetBool("townTutorialShopDone", false));
 			Assert.True(RelicDatabase.Instance.relicList.All(r => r.unlocked));
+			int eggs = GameData.Instance.totalEggData[RARITY.COMMON];
+			PotionDatabase.Instance.RefillPotion(PotionDatabase.Instance.GetPotionData(11));
 			s.Run("click resetTownTutorial");
 			Assert.False(ObscuredPrefs.GetBool("townTutorialShopDone", true));
 			Assert.Equal(0, (int)PotionDatabase.Instance.GetPotionData(11).ownedCount);
+			Assert.Equal(eggs + 1, (int)GameData.Instance.totalEggData[RARITY.COMMON]);
 
 			s.Run("type SetCoinOwned 777", "click resetAll");
 			Assert.Equal(GameData.Instance.defaultSoul, (long)GameData.Instance.totalCoin);
@@ -213,9 +216,10 @@ public class ToolsTests
 	[Fact]
 	public void PowerupTesterUsesOnlyTheStockItWasLent()
 	{
-		using (Session s = new Session().Start("tools"))
+		using (Session s = new Session().Start())
 		{
-			s.Run("quit");
+			PotionDatabase.Instance.RefillPotion(PotionDatabase.Instance.GetPotionData(1));
+			s.Run("click tools", "wait 1", "quit");
 			Assert.Equal(0, ObscuredPrefs.GetInt("powerupdataID1", -1));
 		}
 	}
