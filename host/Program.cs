@@ -169,6 +169,13 @@ public static class Program
 			.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1], true)
 				: Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture))
 			.ToArray();
-		method.Invoke(method.IsStatic ? null : target, values);
+		try
+		{
+			method.Invoke(method.IsStatic ? null : target, values);
+		}
+		catch (TargetInvocationException e)
+		{
+			Console.WriteLine("Exception: " + e.InnerException);
+		}
 	}
 }
