@@ -100,6 +100,9 @@ public static class Program
 			case "call":
 				Call(arg);
 				break;
+			case "pause":
+				Engine.Pause(arg != "off");
+				break;
 			case "quit":
 				if (!quitted)
 				{

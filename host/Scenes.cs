@@ -112,6 +112,37 @@ public static partial class Scenes
 		Add<UnityAdsHelper>("UnityAdsHelper");
 		Add<XMLWebLoader>("XMLWebLoader");
 		Add<GameServiceHandler>("GameServiceHandler");
+		Add<Ixdeza.Module.Achievements.AchievementManager>("AchievementManager").achievementXML = Asset("Achievements.xml");
+		// The challenge data as ChallengeDatabase's editor buttons load it into the scene; the manager keeps it alive.
+		ChallengeDatabase challenges = Add<ChallengeManager>("ChallengeManager").gameObject.AddComponent<ChallengeDatabase>();
+		challenges.challengeKeyXMLSource = Asset("Challenges/ChallengeKeys.xml");
+		challenges.challengeXMLSource = Asset("Challenges/Challenges.xml");
+		challenges.keyList = new List<ChallengeKey>();
+		challenges.allChallenge = new List<ChallengeData>();
+		foreach (string editorButton in new[] { "LoadKeyXML", "LoadChallengeXML" })
+			typeof(ChallengeDatabase).GetMethod(editorButton, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(challenges, null);
+		// The challenge test panel: the three active challenges, with its buttons run by `call TestChallenge...`.
+		TestChallenge challengePanel = Add<TestChallenge>("TestChallenge", challenges.transform);
+		challengePanel.fillbarList = new List<Image>();
+		challengePanel.nameList = new List<Text>();
+		for (int i = 0; i < challenges.activeCount; i++)
+		{
+			challengePanel.fillbarList.Add(Add<Image>("fillbar" + i, challengePanel.transform));
+			challengePanel.nameList.Add(Label("challenge" + i, challengePanel.transform, ""));
+		}
+		// The gem packs of data/gem_packs.csv, as the inspector would list them; the store keeps them alive.
+		GemDatabase gems = Add<GemDatabase>("GemDatabase", Add<IAPManager>("IAPManager").transform);
+		gems.gemList = new List<GemData>();
+		string[] packs = File.ReadAllLines(DataPath("gem_packs.csv"));
+		for (int i = 1; i < packs.Length; i++)
+		{
+			string[] f = packs[i].Split(',');
+			gems.gemList.Add(new GemData { name = f[0], storeProductID = f[1], coin = int.Parse(f[2]), commonEgg = int.Parse(f[3]),
+				uncommonEgg = int.Parse(f[4]), rareEgg = int.Parse(f[5]), epicEgg = int.Parse(f[6]), legendaryEgg = int.Parse(f[7]) });
+		}
+		// The gem store over every scene: one buy button per pack, named after its product id.
+		foreach (GemData pack in gems.gemList)
+			Button(pack.storeProductID, gems.transform, () => gems.PurchaseGem(pack));
 	}
 
 	static void MonsterDatabaseObject()

@@ -65,11 +65,13 @@ public class GemDatabase : MonoBehaviour, BaseIAPHandler {
     {
         //register 'this' instance to intercept its callback
         IAPManager.Instance.RegisterHandler(this);
+        onGemPurchased += GrantGem;
     }
 
     void OnDisable()
     {
         IAPManager.Instance.UnregisterHandler(this);
+        onGemPurchased -= GrantGem;
     }
 
 	void Start () {
@@ -187,11 +189,29 @@ public class GemDatabase : MonoBehaviour, BaseIAPHandler {
         //find matching gem data
         GemData d =  gemList.Find(x => x.storeProductID.Equals(product.definition.id, System.StringComparison.Ordinal));
 
-        // The data passed on is null when the product id is not in gemList; this line throws if no
-        // listener is registered, and the lookup above throws if the product is null.
+        // The data passed on is null when the product id is not in gemList; GrantGem is always a
+        // listener (OnEnable), and the lookup above throws if the product is null.
         onGemPurchased(success, d);
     }
 
+
+    /// <summary>
+    /// A paid pack grants its coins and eggs and saves them at once, whichever view is open when
+    /// the store answers; an unpaid one grants nothing.
+    /// </summary>
+    void GrantGem(bool success, GemData data)
+    {
+        if (!success) return;
+        GameData.Instance.totalCoin = GameData.Instance.totalCoin + data.coin;
+        Dictionary<RARITY, CodeStage.AntiCheat.ObscuredTypes.ObscuredInt> eggs = GameData.Instance.totalEggData;
+        eggs[RARITY.COMMON] = eggs[RARITY.COMMON] + data.commonEgg;
+        eggs[RARITY.UNCOMMON] = eggs[RARITY.UNCOMMON] + data.uncommonEgg;
+        eggs[RARITY.RARE] = eggs[RARITY.RARE] + data.rareEgg;
+        eggs[RARITY.EPIC] = eggs[RARITY.EPIC] + data.epicEgg;
+        eggs[RARITY.LEGENDARY] = eggs[RARITY.LEGENDARY] + data.legendaryEgg;
+        GameData.Instance.ForceSave();
+        PlayerPrefs.Save();
+    }
 
     public void OnPurchaseRestored(bool result)
     {

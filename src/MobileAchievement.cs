@@ -47,9 +47,9 @@ public class MobileAchievement : BaseAchievementPlugin {
 	}
 
 	public override void OnAchievementIncremented(AchievementData ad, int incrementValue){
-		// Example: 3 of target 10 gives 0.3. The float casts avoid integer division, which would
-		// give 0.
-		float progress = (float)ad.currValue / (float)ad.achievableValue;
+		// The service takes a percentage (0 to 100): 3 of target 10 gives 30.
+		// The float casts avoid integer division, which would give 0.
+		float progress = (float)ad.currValue / (float)ad.achievableValue * 100f;
 		Singleton<UM_GameServiceManager>.Instance.IncrementAchievement (ad.id, progress);
 	}
 

@@ -58,7 +58,7 @@ public class TestChallenge : MonoBehaviour
     }
     public void ChangeComplete()
     {
-        foreach (var item in challengeDatabase.ActiveChallenge)
+        foreach (var item in challengeDatabase.ActiveChallenge.ToArray())
         {
             if (item.completed)
             {
