@@ -56,9 +56,10 @@ public class ServicesTests
 	[Fact]
 	public void GemPackIsGrantedAndSavedOnlyWhenTheStoreAnswersPaid()
 	{
-		using (Session s = new Session().Start())
+		using (Session s = new Session())
 		{
-			s.Run("wait 1");
+			TownTutorialManager.CompleteTutorialFlags();
+			s.Start("town").Run("wait 4", "click gemStore", "wait 1");
 			Assert.Equal("$4.99", Object.FindObjectOfType<GemDatabase>().gemList[1].priceString);
 			long coins = GameData.Instance.totalCoin;
 			Assert.Contains("purchase failed: PaymentDeclined", s.Run("click gem_pack_large"));
