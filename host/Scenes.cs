@@ -144,15 +144,6 @@ public static partial class Scenes
 		challenges.allChallenge = new List<ChallengeData>();
 		EditorButton(challenges, "LoadKeyXML");
 		EditorButton(challenges, "LoadChallengeXML");
-		// The challenge test panel: the three active challenges, with its buttons run by `call TestChallenge...`.
-		TestChallenge challengePanel = Add<TestChallenge>("TestChallenge", challenges.transform);
-		challengePanel.fillbarList = new List<Image>();
-		challengePanel.nameList = new List<Text>();
-		for (int i = 0; i < challenges.activeCount; i++)
-		{
-			challengePanel.fillbarList.Add(Add<Image>("fillbar" + i, challengePanel.transform));
-			challengePanel.nameList.Add(Label("challenge" + i, challengePanel.transform, ""));
-		}
 		// The gem packs of data/gem_packs.csv, as the inspector would list them; the store keeps them alive.
 		GemDatabase gems = Add<GemDatabase>("GemDatabase", Add<IAPManager>("IAPManager").transform);
 		gems.gemList = new List<GemData>();

@@ -90,11 +90,7 @@ public static partial class Scenes
 		canvas.tutorialOverlay.transform.SetParent(canvas.transform);
 		canvas.tutorialOverlay.SetActive(false);
 
-		ChallengeDatabase challenges = Add<ChallengeDatabase>("ChallengeDatabase");
-		challenges.challengeKeyXMLSource = Asset("Challenges/ChallengeKeys.xml");
-		challenges.challengeXMLSource = Asset("Challenges/Challenges.xml");
-		challenges.keyList = XmlIO.LoadXmlFromText<ChallengeDataXML>(challenges.challengeKeyXMLSource.text).keyList;
-		challenges.allChallenge = XmlIO.LoadXmlFromText<ChallengeDataXML>(challenges.challengeXMLSource.text).challengeList;
+		ChallengeDatabase challenges = Object.FindObjectOfType<ChallengeDatabase>(); // the one kept with ChallengeManager
 		TestChallenge challenge = Add<TestChallenge>("TestChallenge");
 		challenge.fillAmount = 10;
 		challenge.fillbarList = new List<Image>();

@@ -44,11 +44,12 @@ public class ServicesTests
 				ChallengeManager.Instance.IncrementChallengeValue(key.valueKey);
 			ChallengeManager.Instance.AddChallengeValue(done.valueKey, done.requirementValue);
 			Assert.True(done.completed);
-			s.Run("call TestChallenge.ChangeComplete", "call TestChallenge.SkipChallenge 1");
+			challenges.ChangeActiveChallenge(done);
+			challenges.SkipChallenge(challenges.ActiveChallenge[1]);
 			Assert.DoesNotContain(done, challenges.ActiveChallenge);
-			string before = s.Run("screen", "call ChallengeDatabase.LogValues");
+			string before = s.Run("call ChallengeDatabase.LogValues");
 			s.Restart();
-			Assert.Equal(before, s.Run("toggle debug on", "screen", "call ChallengeDatabase.LogValues"));
+			Assert.Equal(before, s.Run("toggle debug on", "call ChallengeDatabase.LogValues"));
 			Assert.True(ChallengeManager.Instance.challengeDatabase.allChallenge.Find(c => c.id == done.id).completed);
 		}
 	}
