@@ -154,6 +154,11 @@ public static partial class Scenes
 			gems.gemList.Add(new GemData { name = f[0], storeProductID = f[1], coin = int.Parse(f[2]), commonEgg = int.Parse(f[3]),
 				uncommonEgg = int.Parse(f[4]), rareEgg = int.Parse(f[5]), epicEgg = int.Parse(f[6]), legendaryEgg = int.Parse(f[7]) });
 		}
+		// The battle's: its tuning as the inspector holds it, read from data/BattleData.xml by its editor
+		// button, and the owner of the remove-ads purchase that the revive offer and the result ask about.
+		Wiring.Wire(battleData.gameObject);
+		EditorButton(battleData, "LoadInternalXML");
+		Add<NonConsumablePurchaser>("NonConsumablePurchaser");
 	}
 
 	static void MonsterDatabaseObject()
@@ -173,14 +178,14 @@ public static partial class Scenes
 		monsters.monsterSpriteDatabase.AssignIconsAndDefault();
 	}
 
-	/// <summary>A monster's animation data: its icon and an idle and an attack clip of one frame each.</summary>
+	/// <summary>A monster's animation data: its icon and an idle, an attack and a hurt clip of one frame each.</summary>
 	static AnimationData MonsterAnimation(string name)
 	{
 		AnimationData anim = ScriptableObject.CreateInstance<AnimationData>();
 		anim.animName = name;
 		anim.portraitIcon = new Sprite { name = name + "-icon" };
 		anim.animationList = new List<AnimState>();
-		foreach (string clip in new[] { "idle", "attack" })
+		foreach (string clip in new[] { "idle", "attack", "hurt" })
 			anim.animationList.Add(new AnimState { animName = clip, loop = clip == "idle", fps = 10, frameList = new List<Sprite> { new Sprite { name = name + "-" + clip } } });
 		return anim;
 	}

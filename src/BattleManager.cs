@@ -677,6 +677,10 @@ public class BattleManager : MonoBehaviour
 
     void ShowPreResult()
     {
+        // Mini and middle bosses end a floor, not the battle: the bonus choice goes on to the next
+        // arena (BonusSelected). Only the zone's boss ends the battle with the pre-result.
+        if (floorManager.CurrentEnemyType != EnemyType.BOSS) { bonusPopup.ShowBossBonusPopups(); return; }
+
         int star = CalculateStar();
         preResult.ShowPopup(true, star);
     }

@@ -20,6 +20,10 @@ public class ComboViewController : MonoBehaviour {
     /// </summary>
     public Sprite[] runeSprites;
     public Sprite[] trapRuneSprites;
+    /// <summary>
+    /// One label per slot naming its rune as drawn (the sprite's name); emptied once pushed.
+    /// </summary>
+    public Text[] runeLabels;
     public Button[] runeButtons;
     public RectTransform indicator;
 
@@ -57,6 +61,7 @@ public class ComboViewController : MonoBehaviour {
 
             ComboData rune = combo[i];
             slot.overrideSprite = rune.isTrap ? trapRuneSprites[rune.comboValue - 1] : runeSprites[rune.comboValue - 1];
+            runeLabels[i].text = slot.overrideSprite.name + (rune.isRotateTrap ? " (rotating)" : "");
             slot.color = Color.white;
             slot.transform.localScale = Vector3.one;
             slot.transform.eulerAngles = Vector3.zero;
@@ -74,6 +79,7 @@ public class ComboViewController : MonoBehaviour {
     public void SetRunePushed(int index) {
         if (index < runeCount) {
             runeSlots[index].transform.DOScale(0f, 0.2f).SetEase(Ease.InBack);
+            runeLabels[index].text = "";
         }
         MoveIndicator(index + 1);
     }
@@ -81,6 +87,7 @@ public class ComboViewController : MonoBehaviour {
     public void SetRuneWrong(int index) {
         if (index < runeCount) {
             runeSlots[index].color = Color.red;
+            runeLabels[index].text += " (wrong)";
             runeSlots[index].transform.DOShakePosition(0.3f, 10f, vibrato: 20);
         }
         indicator.gameObject.SetActive(false);
