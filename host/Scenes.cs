@@ -136,6 +136,29 @@ public static partial class Scenes
 		EditorButton(relics, "AssignIDInAscending");
 		EditorButton(relics, "SetFloorReq");
 		CutsceneObjects();
+		// The challenge data as ChallengeDatabase's editor buttons load it into the scene; the manager keeps it alive.
+		ChallengeDatabase challenges = Add<ChallengeManager>("ChallengeManager").gameObject.AddComponent<ChallengeDatabase>();
+		challenges.challengeKeyXMLSource = Asset("Challenges/ChallengeKeys.xml");
+		challenges.challengeXMLSource = Asset("Challenges/Challenges.xml");
+		challenges.keyList = new List<ChallengeKey>();
+		challenges.allChallenge = new List<ChallengeData>();
+		EditorButton(challenges, "LoadKeyXML");
+		EditorButton(challenges, "LoadChallengeXML");
+		// The gem packs of data/gem_packs.csv, as the inspector would list them; the store keeps them alive.
+		GemDatabase gems = Add<GemDatabase>("GemDatabase", Add<IAPManager>("IAPManager").transform);
+		gems.gemList = new List<GemData>();
+		string[] packs = File.ReadAllLines(DataPath("gem_packs.csv"));
+		for (int i = 1; i < packs.Length; i++)
+		{
+			string[] f = packs[i].Split(',');
+			gems.gemList.Add(new GemData { name = f[0], storeProductID = f[1], coin = int.Parse(f[2]), commonEgg = int.Parse(f[3]),
+				uncommonEgg = int.Parse(f[4]), rareEgg = int.Parse(f[5]), epicEgg = int.Parse(f[6]), legendaryEgg = int.Parse(f[7]) });
+		}
+		// The battle's: its tuning as the inspector holds it, read from data/BattleData.xml by its editor
+		// button, and the owner of the remove-ads purchase that the revive offer and the result ask about.
+		Wiring.Wire(battleData.gameObject);
+		EditorButton(battleData, "LoadInternalXML");
+		Add<NonConsumablePurchaser>("NonConsumablePurchaser");
 	}
 
 	static void MonsterDatabaseObject()
@@ -155,14 +178,14 @@ public static partial class Scenes
 		monsters.monsterSpriteDatabase.AssignIconsAndDefault();
 	}
 
-	/// <summary>A monster's animation data: its icon and an idle and an attack clip of one frame each.</summary>
+	/// <summary>A monster's animation data: its icon and an idle, an attack and a hurt clip of one frame each.</summary>
 	static AnimationData MonsterAnimation(string name)
 	{
 		AnimationData anim = ScriptableObject.CreateInstance<AnimationData>();
 		anim.animName = name;
 		anim.portraitIcon = new Sprite { name = name + "-icon" };
 		anim.animationList = new List<AnimState>();
-		foreach (string clip in new[] { "idle", "attack" })
+		foreach (string clip in new[] { "idle", "attack", "hurt" })
 			anim.animationList.Add(new AnimState { animName = clip, loop = clip == "idle", fps = 10, frameList = new List<Sprite> { new Sprite { name = name + "-" + clip } } });
 		return anim;
 	}

@@ -200,6 +200,15 @@ public static partial class Scenes
 		tutorial.equipCloseButton = closeEquip;
 		tutorial.trainingCloseButton = closeTraining;
 		tutorial.tavernCloseButton = closeTavern;
+		// The gem store building opens its panel (an inspector-wired SetActive); a buy button per pack, named after its
+		// product id, shows the pack and its store price.
+		GameObject gemStore = Add<CanvasGroup>("GemStore", root).gameObject;
+		GemDatabase gems = Object.FindObjectOfType<GemDatabase>();
+		foreach (GemData pack in gems.gemList)
+			Button(pack.storeProductID, gemStore.transform, () => gems.PurchaseGem(pack)).gameObject.AddComponent<Text>().text = pack.name + " " + pack.priceString;
+		Button("closeGemStore", gemStore.transform, () => gemStore.SetActive(false));
+		gemStore.SetActive(false);
+		On(tutorial.gemstoreBuilding.gameObject, () => gemStore.SetActive(true));
 	}
 
 	/// <summary>The window's rootView, a child holding what the window shows.</summary>
