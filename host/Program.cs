@@ -64,7 +64,7 @@ public static class Program
 				Button button = Find<Button>(arg);
 				if (button == null)
 					Console.WriteLine("No active button " + arg + ".");
-				else if (!button.interactable)
+				else if (!Interactable(button))
 					Console.WriteLine("Button " + arg + " is not interactable.");
 				else
 					button.onClick.Invoke();
@@ -132,6 +132,15 @@ public static class Program
 			.FirstOrDefault(c => c.gameObject.name == name || PathOf(c.transform).EndsWith("/" + name));
 	}
 
+	/// <summary>As Unity's Selectable.IsInteractable: the button and every canvas group above it let it be clicked.</summary>
+	static bool Interactable(Selectable selectable)
+	{
+		for (Transform t = selectable.transform; t != null; t = t.parent)
+			if (t.GetComponent<CanvasGroup>() != null && !t.GetComponent<CanvasGroup>().interactable)
+				return false;
+		return selectable.interactable;
+	}
+
 	/// <summary>Prints every active label with its path, then the buttons that can be clicked.</summary>
 	static void Screen()
 	{
@@ -142,7 +151,7 @@ public static class Program
 				Console.WriteLine(PathOf(go.transform) + ": " + text.text);
 		}
 		IEnumerable<string> buttons = Engine.AllObjects()
-			.Where(g => g.activeInHierarchy && g.GetComponent<Button>() != null && g.GetComponent<Button>().enabled && g.GetComponent<Button>().interactable)
+			.Where(g => g.activeInHierarchy && g.GetComponent<Button>() != null && g.GetComponent<Button>().enabled && Interactable(g.GetComponent<Button>()))
 			.Select(g => g.name);
 		Console.WriteLine("Buttons: " + string.Join(", ", buttons));
 	}
