@@ -8,7 +8,7 @@ using Xunit;
 public class ServicesTests
 {
 	[Fact]
-	public void HatchingUnlocksAndReportsAchievementsAndKeepsCountersAndClaims()
+	public void HatchCountsUnlockAndReportAchievementsAndCountersAndClaimsAreKept()
 	{
 		using (Session s = new Session().Start())
 		{
@@ -48,6 +48,7 @@ public class ServicesTests
 			challenges.SkipChallenge(challenges.ActiveChallenge[1]);
 			Assert.DoesNotContain(done, challenges.ActiveChallenge);
 			string before = s.Run("call ChallengeDatabase.LogValues");
+			Assert.Contains("key:combo, value:1", before);
 			s.Restart();
 			Assert.Equal(before, s.Run("toggle debug on", "call ChallengeDatabase.LogValues"));
 			Assert.True(ChallengeManager.Instance.challengeDatabase.allChallenge.Find(c => c.id == done.id).completed);
@@ -87,11 +88,14 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void BattleHomeButtonReachesAnalytics()
+	public void BattleEventsAndTheHomeButtonReachAnalytics()
 	{
 		using (Session s = new Session().Start("battle"))
 		{
+			s.Run("wait 6");
+			Assert.Contains("Analytics event: battle / left potion / not equipped / 1", s.Output);
 			Assert.Contains("Analytics event: game / home button click / battle / 1", s.Run("pause on"));
+			Assert.Contains("pauseScreen/title: Paused", s.Run("screen"));
 		}
 	}
 }
