@@ -39,6 +39,7 @@ public static partial class Scenes
 		Hud(battle, gameplay);
 		Popups(battle, gameplay);
 		Add<TutorialManager>("TutorialManager");
+		TutorialHints();
 		BattleResult();
 	}
 
@@ -263,6 +264,19 @@ public static partial class Scenes
 		foreach (string clip in new[] { "idle", "hurt", "attack0", "attack1", "attack2", "special0", "special1", "special2", "special3", "special4", "special5" })
 			anim.animationList.Add(new AnimState { animName = clip, loop = clip == "idle", fps = 10, frameList = new List<Sprite> { new Sprite { name = "hero-" + clip } } });
 		return anim;
+	}
+
+	/// <summary>
+	/// The tutorial battle's hints, a label each, which TutorialView shows and hides.
+	/// </summary>
+	static void TutorialHints()
+	{
+		TutorialView hints = Add<TutorialView>("TutorialView");
+		hints.attackTutorial = Label("attackHint", hints.transform, "Tap any rune to attack").gameObject;
+		hints.comboTutorial = Label("comboHint", hints.transform, "Tap the runes in the order shown for a combo").gameObject;
+		hints.monsterAttackTutorial = Label("monsterAttackHint", hints.transform, "Beat the monster before its timer runs out").gameObject;
+		hints.potionTutorial = Label("potionHint", hints.transform, "Tap the potion to heal").gameObject;
+		hints.surpriseAttackTutorial = Label("surpriseAttackHint", hints.transform, "Surprise attack! Watch out").gameObject;
 	}
 }
 

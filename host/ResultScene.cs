@@ -10,7 +10,6 @@ public static partial class Scenes
 	/// </summary>
 	static void BattleResult()
 	{
-		TutorialHints();
 		ResultManager manager = Add<ResultManager>("ResultManager");
 		manager.charonChestDatabase = Add<CharonChestDatabase>("CharonChestDatabase", manager.transform);
 		manager.charonChestDatabase.charonEggXML = Asset("CharonEggDatabase.xml");
@@ -52,19 +51,5 @@ public static partial class Scenes
 		ResultNavigations navigations = view.navigations = Add<ResultNavigations>("navigations", screen);
 		navigations.buttonRoot = Add<Transform>("buttonRoot", navigations.transform);
 		navigations.townButton = Button("townButton", navigations.buttonRoot, navigations.GoToTown);
-	}
-
-	/// <summary>
-	/// The tutorial battle's hints, a label each, which TutorialView shows and hides; built with the
-	/// result part, the battle scene's last.
-	/// </summary>
-	static void TutorialHints()
-	{
-		TutorialView hints = Add<TutorialView>("TutorialView");
-		hints.attackTutorial = Label("attackHint", hints.transform, "Tap any rune to attack").gameObject;
-		hints.comboTutorial = Label("comboHint", hints.transform, "Tap the runes in the order shown for a combo").gameObject;
-		hints.monsterAttackTutorial = Label("monsterAttackHint", hints.transform, "Beat the monster before its timer runs out").gameObject;
-		hints.potionTutorial = Label("potionHint", hints.transform, "Tap the potion to heal").gameObject;
-		hints.surpriseAttackTutorial = Label("surpriseAttackHint", hints.transform, "Surprise attack! Watch out").gameObject;
 	}
 }
