@@ -31,6 +31,10 @@ public static partial class Scenes
 		Transform map = new GameObject("Map").transform;
 		for (int i = 0; i < 3; i++)
 			Add<MapIsland>("island" + i, map);
+		// The back key leaves the map for the scene that opened it.
+		BackResponder back = Add<BackResponder>("BackResponder", map);
+		back.backResponse = BackResponses.GOTO_LEVEL;
+		back.levelName = "tools";
 	}
 
 	static void SettingPanels()

@@ -192,6 +192,9 @@ public class ToolsTests
 			s.Run("click switchToMap", "click switchToMap");
 			Assert.Equal(6, Engine.AllObjects().Count(go => go.GetComponent<MapIsland>() != null));
 			Assert.NotNull(Find<TestSceneSwitcher>());
+			s.Run("key Escape", "wait 2");
+			Assert.Equal(0, Engine.AllObjects().Count(go => go.GetComponent<MapIsland>() != null));
+			Assert.False(Engine.quitRequested);
 		}
 	}
 
