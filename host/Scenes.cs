@@ -158,7 +158,7 @@ public static partial class Scenes
 		// button, and the owner of the remove-ads purchase that the revive offer and the result ask about.
 		Wiring.Wire(battleData.gameObject);
 		EditorButton(battleData, "LoadInternalXML");
-		Add<NonConsumablePurchaser>("NonConsumablePurchaser");
+		Add<NonConsumablePurchaser>("NonConsumablePurchaser").removeAdsProductID = "remove_ads";
 	}
 
 	static void MonsterDatabaseObject()

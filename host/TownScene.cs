@@ -202,10 +202,16 @@ public static partial class Scenes
 		tutorial.tavernCloseButton = closeTavern;
 		// The gem store building opens its panel (an inspector-wired SetActive); a buy button per pack, named after its
 		// product id, shows the pack and its store price.
-		GameObject gemStore = Add<CanvasGroup>("GemStore", root).gameObject;
-		GemDatabase gems = Object.FindObjectOfType<GemDatabase>();
-		foreach (GemData pack in gems.gemList)
-			Button(pack.storeProductID, gemStore.transform, () => gems.PurchaseGem(pack)).gameObject.AddComponent<Text>().text = pack.name + " " + pack.priceString;
+		GemStoreView gemStoreView = Add<GemStoreView>("GemStore", root);
+		GameObject gemStore = gemStoreView.gameObject;
+		gemStoreView.gemDatabase = Object.FindObjectOfType<GemDatabase>();
+		gemStoreView.packTexts = new List<Text>();
+		for (int i = 0; i < gemStoreView.gemDatabase.gemList.Count; i++)
+		{
+			int index = i;
+			gemStoreView.packTexts.Add(Button(gemStoreView.gemDatabase.gemList[i].storeProductID, gemStore.transform, () => gemStoreView.PurchaseGem(index)).gameObject.AddComponent<Text>());
+		}
+		gemStoreView.purchaseText = Label("purchase", gemStore.transform, "");
 		Button("closeGemStore", gemStore.transform, () => gemStore.SetActive(false));
 		gemStore.SetActive(false);
 		On(tutorial.gemstoreBuilding.gameObject, () => gemStore.SetActive(true));

@@ -54,6 +54,8 @@ public class GameServiceHandler : MonoBehaviour
         // The submitted value is one above maxFloorReached; for example, 4 submits 5.
         SubmitHighestFloorScore((int)GameData.Instance.maxFloorReached + 1);
         SubmitTotalSoulScore((int)GameData.Instance.totalSoulCollected);
+        // Achievements unlocked before the connection are reported now.
+        Ixdeza.Module.Achievements.AchievementManager.Instance.RecheckAchievements();
     }
 
     private void OnPlayerDisconnected()

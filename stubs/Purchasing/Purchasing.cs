@@ -70,6 +70,11 @@ namespace UnityEngine.Purchasing
 		public ProductDefinition definition { get; private set; }
 		public ProductMetadata metadata { get; private set; }
 
+		/// <summary>
+		/// True once a purchase of the product has been answered paid in this run.
+		/// </summary>
+		public bool hasReceipt { get; internal set; }
+
 		internal Product(ProductDefinition definition, ProductMetadata metadata)
 		{
 			this.definition = definition;
@@ -228,6 +233,7 @@ namespace UnityEngine.Purchasing
 			if (StandardPurchasingModule.nextPurchasePaid)
 			{
 				StandardPurchasingModule.nextPurchasePaid = false;
+				product.hasReceipt = true;
 				Debug.Log("Purchase of " + productId + " answered paid (test hook)");
 				listener.ProcessPurchase(new PurchaseEventArgs(product));
 				return;

@@ -2,6 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 public class BattleTests
@@ -118,6 +119,26 @@ public class BattleTests
 			Assert.DoesNotContain("reviveOffer", lost);
 			Assert.Contains("lose/title: Defeat", lost);
 			Assert.Contains("coin/coinText: 0", s.Run("wait 10", "screen"));
+		}
+	}
+
+	[Fact]
+	public void WithoutAnAdDeathLosesUnlessTheStoreAnswersRemoveAdsPaid()
+	{
+		using (Session s = new Session().Start("battle"))
+		{
+			IAPManager.Instance.PurchaseProduct("remove_ads");
+			Assert.False(NonConsumablePurchaser.Instance.RemoveAdsPurchased);
+			string lost = s.Run("wait 40", "screen");
+			Assert.DoesNotContain("reviveOffer", lost);
+			Assert.Contains("lose/title: Defeat", lost);
+			s.Restart("battle");
+			StandardPurchasingModule.AnswerNextPurchasePaid();
+			IAPManager.Instance.PurchaseProduct("remove_ads");
+			Assert.True(NonConsumablePurchaser.Instance.RemoveAdsPurchased);
+			string revived = s.Run("wait 40", "click watchAd", "wait 1", "screen");
+			Assert.DoesNotContain("Ad shown", revived);
+			Assert.Contains("heroHP: 30/30", revived);
 		}
 	}
 

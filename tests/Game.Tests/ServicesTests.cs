@@ -61,10 +61,9 @@ public class ServicesTests
 		using (Session s = new Session())
 		{
 			TownTutorialManager.CompleteTutorialFlags();
-			s.Start("town").Run("wait 4", "click gemStore", "wait 1");
-			Assert.Equal("$4.99", Object.FindObjectOfType<GemDatabase>().gemList[1].priceString);
+			Assert.Contains("GemStore/gem_pack_large: large pack $4.99", s.Start("town").Run("wait 4", "click gemStore", "wait 1", "screen"));
 			long coins = GameData.Instance.totalCoin;
-			Assert.Contains("purchase failed: PaymentDeclined", s.Run("click gem_pack_large"));
+			Assert.Contains("GemStore/purchase: purchase failed", s.Run("click gem_pack_large", "screen"));
 			Assert.Equal(coins, (long)GameData.Instance.totalCoin);
 			StandardPurchasingModule.AnswerNextPurchasePaid();
 			s.Run("click gem_pack_large");
@@ -84,6 +83,19 @@ public class ServicesTests
 			Assert.Contains("Game services: score 7 submitted to max-zone", output);
 			Assert.Contains("Game services: score 1234 submitted to total-soul", output);
 			Assert.Contains("Score submitted, new player high score: 1234", output);
+		}
+	}
+
+	[Fact]
+	public void AchievementsUnlockedBeforeSignInAreReportedOnceConnected()
+	{
+		using (Session s = new Session().Start())
+		{
+			s.Run("wait 1");
+			AchievementManager.Instance.IncrementAchievable("hatch-common", 1);
+			string output = s.Restart().Run("toggle debug on", "click start", "wait 8");
+			Assert.Contains("Game services: achievement hatch-common-1 unlocked", output);
+			Assert.Contains("achievement rechecked:First Hatch", output);
 		}
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
+using Ixdeza.Module.Achievements;
 using UnityEngine;
 using Xunit;
 
@@ -135,6 +136,7 @@ public class TownTests
 			Assert.Contains("tavernView/mercenaryName: Squire", tavern);
 			Assert.Contains("tavernView/mercenaryInfo: hire: 0 for 60s", tavern);
 			Assert.Contains("back in 60s", s.Run("click hire", "screen"));
+			Assert.True(AchievementManager.Instance.GetAchievementList().Find(a => a.id == "hire-squire-1").unlocked);
 			Assert.Contains("hatchery", Buttons(s.Run(Steps(Dialog, "screen"))));
 			int reward = MercenaryDatabase.instance.mercenaryList[0].huntReward;
 			s.Run("wait 10", "quit");
