@@ -17,8 +17,8 @@ public static partial class Scenes
 		battle.comboDatabase = Add<ComboDatabase>("comboDatabase", logic);
 		battle.comboDatabase.floorComboDatabaseXML = Asset("ComboData.xml");
 		battle.bgmPicker = Add<BattleBGMPicker>("bgmPicker", logic);
-		battle.bgmPicker.bgmNames = new List<string> { "battle", "battle", "battle" };
-		battle.bgmPicker.fastBgmNames = new List<string> { "boss", "boss", "boss" };
+		battle.bgmPicker.bgmNames = new List<string> { "battle", "battle2", "battle3" };
+		battle.bgmPicker.fastBgmNames = new List<string> { "boss", "boss2", "boss3" };
 		battle.dropManager = Add<DroppableManager>("dropManager", logic);
 		battle.dropManager.dropChanceDatabase = Add<DropChanceDatabase>("dropChances", battle.dropManager.transform);
 		battle.dropManager.dropChanceDatabase.dropChanceDatabaseAsset = Asset("DropChances.xml");

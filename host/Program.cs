@@ -170,24 +170,26 @@ public static class Program
 			Console.WriteLine("No object of type " + typeName + ".");
 			return;
 		}
+		// Only what the inspector shows as a button: public methods and those marked [Inspector].
 		MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-			.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == words.Length - 1);
+			.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == words.Length - 1
+				&& (m.IsPublic || m.IsDefined(typeof(EasyEditor.InspectorAttribute))));
 		if (method == null)
 		{
 			Console.WriteLine("No method " + arg + ".");
 			return;
 		}
-		object[] values = method.GetParameters()
-			.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1], true)
-				: Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture))
-			.ToArray();
 		try
 		{
+			object[] values = method.GetParameters()
+				.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1], true)
+					: Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture))
+				.ToArray();
 			method.Invoke(method.IsStatic ? null : target, values);
 		}
-		catch (TargetInvocationException e)
+		catch (Exception e)
 		{
-			Console.WriteLine("Exception: " + e.InnerException);
+			Console.WriteLine("Exception: " + (e is TargetInvocationException ? e.InnerException : e));
 		}
 	}
 }

@@ -114,7 +114,7 @@ public static partial class Scenes
 		BGMHelper bgm = Add<BGMHelper>("BGMHelper");
 		bgm.defaultBGMName = "title";
 		bgm.bgmList = new List<BGMSoundData>();
-		foreach (string track in new[] { "title", "town", "battle", "boss" })
+		foreach (string track in new[] { "title", "town", "battle", "boss", "battle2", "boss2", "battle3", "boss3" })
 			bgm.bgmList.Add(new BGMSoundData { bgmName = track, bgmFile = new AudioClip { name = track } });
 		Add<AnalyticCache>("AnalyticCache");
 		Add<SaveDataManager>("SaveDataManager");
@@ -134,6 +134,8 @@ public static partial class Scenes
 		foreach (string relic in new[] { "Amber Seed", "Moon Bark", "Heart Root" })
 			relics.relicList.Add(new RelicData { relicName = relic });
 		EditorButton(relics, "AssignIDInAscending");
+		// One relic on the boss floor of each island of the map (floors 4, 9 and 14).
+		relics.floorDist = 5;
 		EditorButton(relics, "SetFloorReq");
 		CutsceneObjects();
 		// The challenge data as ChallengeDatabase's editor buttons load it into the scene; the manager keeps it alive.

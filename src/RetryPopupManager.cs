@@ -171,6 +171,8 @@ public class RetryPopupManager : MonoBehaviour
         seq.Join(timerAppearance);
         seq.AppendCallback(() => 
         {
+            // A revive paid during the intro has already closed the offer.
+            if (hasTakenSecondChance) return;
             watchAdButton.interactable = true;
             skipButton.gameObject.SetActive(true);
             onShown();

@@ -1,6 +1,6 @@
 // Stand-in for I2 Localization's LocalizationManager. Not the real library: it reads the terms once from
 // data/I2Languages.csv (header "Key,<language>,<language>...", one term a row, quoted fields allowed)
-// and answers lookups for the current language.
+// and answers lookups for the current language, which it keeps in the prefs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,24 +16,25 @@ namespace I2.Loc
 		/// Term → its texts, one per language, in the order of languages.
 		/// </summary>
 		private static Dictionary<string, string[]> texts;
-		private static string currentLanguage;
+		private const string LanguagePrefsKey = "I2 Language";
 
 		/// <summary>
-		/// Starts as the first language of the file. Setting a language the file does not have keeps the
-		/// current one.
+		/// The language last set, kept in the prefs; the first language of the file until one is set.
+		/// Setting a language the file does not have keeps the current one.
 		/// </summary>
 		public static string CurrentLanguage
 		{
 			get
 			{
 				Load();
-				return currentLanguage;
+				string saved = UnityEngine.PlayerPrefs.GetString(LanguagePrefsKey, "");
+				return languages.Contains(saved) ? saved : languages[0];
 			}
 			set
 			{
 				Load();
 				if (languages.Contains(value))
-					currentLanguage = value;
+					UnityEngine.PlayerPrefs.SetString(LanguagePrefsKey, value);
 			}
 		}
 
@@ -47,7 +48,7 @@ namespace I2.Loc
 			string[] row;
 			if (Term == null || !texts.TryGetValue(Term, out row))
 				return null;
-			return row[languages.IndexOf(currentLanguage)];
+			return row[languages.IndexOf(CurrentLanguage)];
 		}
 
 		public static bool HasLanguage(string Language, bool AllowDiscartingRegion = true, bool Initialize = true)
@@ -87,7 +88,6 @@ namespace I2.Loc
 				terms.Add(row[0]);
 				texts[row[0]] = values;
 			}
-			currentLanguage = languages[0];
 		}
 
 		/// <summary>

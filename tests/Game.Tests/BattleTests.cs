@@ -55,7 +55,6 @@ public class BattleTests
 	{
 		using (Session s = new Session().Start("battle"))
 		{
-			RelicDatabase.Instance.relicList[0].floorRequirement = 4;
 			Assert.Contains("chest/label: treasure chest", PlayUntil(s, "treasure chest"));
 			Assert.True(BattleData.Instance.soulGained > 0);
 			string egg = Regex.Match(PlayUntil(s, " egg"), @"rewardName: (\w+) egg").Groups[1].Value;
@@ -127,6 +126,8 @@ public class BattleTests
 	{
 		using (Session s = new Session().Start("battle"))
 		{
+			// The ad service of a release build serves no ad.
+			s.Run("call UnityAdsHelper.InitializeAds false");
 			IAPManager.Instance.PurchaseProduct("remove_ads");
 			Assert.False(NonConsumablePurchaser.Instance.RemoveAdsPurchased);
 			string lost = s.Run("wait 40", "screen");
@@ -158,6 +159,20 @@ public class BattleTests
 			Assert.Equal(400, (long)GameData.Instance.totalCoin);
 			s.Restart("battle");
 			Assert.Contains("lose/title: Defeat", s.Run("call UnityAdsHelper.InitializeAds true", "wait 40", "click skipRevive", "wait 1", "screen"));
+		}
+	}
+
+	[Fact]
+	public void ARevivePaidDuringTheOffersIntroIsNotFollowedByTheCountdown()
+	{
+		using (Session s = new Session())
+		{
+			ObscuredPrefs.SetLong("totalSoul", 500);
+			s.Start("battle").Run("call UnityAdsHelper.InitializeAds true");
+			for (int i = 0; i < 600 && !s.Run("wait 0.1", "screen").Contains("reviveOffer"); i++) { }
+			string later = s.Run("click payRevive", "wait 15", "screen");
+			Assert.DoesNotContain("Defeat", later);
+			Assert.Contains("redRune", later);
 		}
 	}
 

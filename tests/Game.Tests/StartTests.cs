@@ -1,3 +1,4 @@
+using System.IO;
 using I2.Loc;
 using UnityEngine;
 using Xunit;
@@ -76,6 +77,9 @@ public class StartTests
 		using (Session s = new Session().Start())
 		{
 			Assert.Contains("PreSplash/language: Indonesian", s.Run("click changeLanguage", "screen"));
+			// Kept in the prefs, as the localisation library keeps it, so the next start shows it.
+			s.Restart();
+			Assert.Contains("I2 Language\tIndonesian", File.ReadAllText(s.PrefsFile));
 			Assert.Contains("PreSplash/language: English", s.Run("click english", "screen"));
 			s.Restart();
 			s.Run("click start", "wait 1");
