@@ -201,15 +201,15 @@ public static partial class Scenes
 		tutorial.trainingCloseButton = closeTraining;
 		tutorial.tavernCloseButton = closeTavern;
 		// The gem store building opens its panel (an inspector-wired SetActive); a buy button per pack, named after its
-		// product id, shows the pack and its store price.
+		// product id, passes the pack's index to the view, whose label on the button shows the pack and its store price.
 		GemStoreView gemStoreView = Add<GemStoreView>("GemStore", root);
 		GameObject gemStore = gemStoreView.gameObject;
-		gemStoreView.gemDatabase = Object.FindObjectOfType<GemDatabase>();
+		GemDatabase gems = gemStoreView.gemDatabase = Object.FindObjectOfType<GemDatabase>();
 		gemStoreView.packTexts = new List<Text>();
-		for (int i = 0; i < gemStoreView.gemDatabase.gemList.Count; i++)
+		for (int i = 0; i < gems.gemList.Count; i++)
 		{
 			int index = i;
-			gemStoreView.packTexts.Add(Button(gemStoreView.gemDatabase.gemList[i].storeProductID, gemStore.transform, () => gemStoreView.PurchaseGem(index)).gameObject.AddComponent<Text>());
+			gemStoreView.packTexts.Add(Button(gems.gemList[i].storeProductID, gemStore.transform, () => gemStoreView.PurchaseGem(index)).gameObject.AddComponent<Text>());
 		}
 		gemStoreView.purchaseText = Label("purchase", gemStore.transform, "");
 		Button("closeGemStore", gemStore.transform, () => gemStore.SetActive(false));
