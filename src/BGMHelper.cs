@@ -190,6 +190,8 @@ public class BGMHelper : MonoBehaviour
 
         if (clip != null)
         {
+            // A running fade-out is completed first, so its end does not stop the track started here.
+            if (fadeoutTween != null) { fadeoutTween.Kill(true); }
             if (ac.isPlaying)
             {
                 if (ac.clip != clip)

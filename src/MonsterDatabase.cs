@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Serialization;
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -848,17 +849,19 @@ public class MonsterDatabase : MonoBehaviour
         {
             // Field order here must match the indices parsed in LoadData; star values are not
             // saved because CalculateStar rebuilds them from ownedCount.
+            // Floats are written in the invariant culture, so a change of the device's number
+            // format does not change how LoadData reads them.
             string compiledData =   md.ownedCount       + ";" +
                                     md.currentExp       + ";" +
                                     md.currentLevel     + ";" + 
-                                    md.bonusATK         + ";" + 
-                                    md.bonusCombo       + ";" +
-                                    md.bonusHP          + ";" +
-                                    md.autoDamage       + ";" +
+                                    md.bonusATK.ToString(CultureInfo.InvariantCulture)      + ";" + 
+                                    md.bonusCombo.ToString(CultureInfo.InvariantCulture)    + ";" +
+                                    md.bonusHP.ToString(CultureInfo.InvariantCulture)       + ";" +
+                                    md.autoDamage.ToString(CultureInfo.InvariantCulture)    + ";" +
                                     md.expReq           + ";" +
                                     md.starLevelCap     + ";" +
-                                    md.skillValue       + ";" +
-                                    md.skillDuration;
+                                    md.skillValue.ToString(CultureInfo.InvariantCulture)    + ";" +
+                                    md.skillDuration.ToString(CultureInfo.InvariantCulture);
 
             // Keyed by monster id, so renaming an id in the XML orphans that monster's saved
             // progress.
@@ -868,6 +871,10 @@ public class MonsterDatabase : MonoBehaviour
 
     void LoadData()
     {
+        // Skips loading if the XML has not loaded yet, as SaveData does.
+        if (monsterDataXML == null)
+            return;
+
         foreach (MonsterData md in MonsterList)
         {
             string compiledDataVal = ObscuredPrefs.GetString("newMonsterDataSave" + md.id, string.Empty);
@@ -876,18 +883,18 @@ public class MonsterDatabase : MonoBehaviour
                 // get compiled string
                 string[] dataParse = compiledDataVal.Split(';');
                 // Throws if the saved string has fewer than 11 fields or values that do not parse
-                // under the current culture's number format.
+                // in the invariant culture's number format.
                 md.ownedCount       = int.Parse(dataParse[0]);
                 md.currentExp       = int.Parse(dataParse[1]);
                 md.currentLevel     = int.Parse(dataParse[2]);
-                md.bonusATK         = float.Parse(dataParse[3]);
-                md.bonusCombo       = float.Parse(dataParse[4]);
-                md.bonusHP          = float.Parse(dataParse[5]);
-                md.autoDamage       = float.Parse(dataParse[6]);
+                md.bonusATK         = float.Parse(dataParse[3], CultureInfo.InvariantCulture);
+                md.bonusCombo       = float.Parse(dataParse[4], CultureInfo.InvariantCulture);
+                md.bonusHP          = float.Parse(dataParse[5], CultureInfo.InvariantCulture);
+                md.autoDamage       = float.Parse(dataParse[6], CultureInfo.InvariantCulture);
                 md.expReq           = int.Parse(dataParse[7]);
                 md.starLevelCap     = int.Parse(dataParse[8]);
-                md.skillValue       = float.Parse(dataParse[9]);
-                md.skillDuration    = float.Parse(dataParse[10]);
+                md.skillValue       = float.Parse(dataParse[9], CultureInfo.InvariantCulture);
+                md.skillDuration    = float.Parse(dataParse[10], CultureInfo.InvariantCulture);
             }
             else
             {

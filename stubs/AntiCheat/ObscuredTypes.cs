@@ -76,6 +76,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		{
 			return value.ToString(format);
 		}
+
+		public string ToString(IFormatProvider provider)
+		{
+			return value.ToString(provider);
+		}
 	}
 
 	/// <summary>

@@ -1,3 +1,4 @@
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
@@ -33,6 +34,27 @@ public class FoundationTests
 			Assert.Equal(1234L, (long)loaded.totalCoin);
 			Assert.Equal(1, (int)loaded.tutorialDoneCount);
 			Assert.Equal(7, (int)loaded.totalEggData[RARITY.RARE]);
+		}
+	}
+
+	[Fact]
+	public void MonsterProgressIsKeptWhenThePhonesNumberFormatChanges()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			using (Session s = new Session())
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				s.Start("town").Run("wait 1", "quit");
+				CultureInfo.CurrentCulture = new CultureInfo("en-US");
+				s.Restart("town");
+				Assert.Equal(0.05f, (float)MonsterDatabase.Instance.GetMonsterData("slime").bonusCombo, 3);
+			}
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }

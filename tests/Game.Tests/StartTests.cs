@@ -25,7 +25,12 @@ public class StartTests
 		using (Session s = new Session().Start())
 		{
 			string output = s.Run("toggle debug on", "toggle monsterData on", "toggle battleData on", "toggle upgradeData on",
-				"click start", "wait 8");
+				"click start");
+			// The app goes to the background and back on each frame while the monster data downloads.
+			for (int i = 0; i < 30; i++)
+				output += s.Run("pause on", "pause off");
+			output += s.Run("wait 8");
+			Assert.DoesNotContain("Exception", output);
 			Assert.Contains("external monster data loaded :True", output);
 			Assert.Contains("external battle setting loaded :True", output);
 			Assert.Contains("Game services: local player connected", output);
@@ -64,6 +69,10 @@ public class StartTests
 			s.Run("call BGMHelper.PlayBGM town", "wait 6");
 			Assert.False(bgm.firstAudio.isPlaying);
 			Assert.Equal("town", bgm.secondAudio.clip.name);
+			Assert.Equal(bgm.Volume, bgm.secondAudio.volume, 3);
+			// A track played at once while the music fades out keeps playing.
+			s.Run("call BGMHelper.StopBGM", "wait 1", "call BGMHelper.InstantPlayBGM battle", "wait 3");
+			Assert.True(bgm.secondAudio.isPlaying);
 			Assert.Equal(bgm.Volume, bgm.secondAudio.volume, 3);
 			s.Run("call BGMHelper.MuteBgm");
 			s.Restart();
