@@ -66,6 +66,11 @@ public class EggHatchedView : MonoBehaviour
     private Tween doAttackState;
 
     /// <summary>
+    /// The endless spin of the rays behind the revealed monster.
+    /// </summary>
+    private Tween raySpin;
+
+    /// <summary>
     /// Without this kill the self-rescheduling call would keep touching monsterView while the
     /// object is inactive.
     /// </summary>
@@ -389,9 +394,13 @@ public class EggHatchedView : MonoBehaviour
         collectedCount.text = ScriptLocalization.Get("petshop/hatch/collected").Replace("{0}", resultMonster.ownedCount.ToString());
 
         rayImage.transform.DOScale(0f, 1f).From().SetEase(Ease.OutBack);
-        // An infinite spin. Because it is never killed here, each reveal adds another loop on the
+        // An infinite spin. The previous reveal's spin is killed first, so only one loop turns the
         // ray image.
-        rayImage.transform.DORotate(new Vector3(0f, 0f, -360f), 10f, RotateMode.WorldAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
+        if (raySpin != null)
+        {
+            raySpin.Kill();
+        }
+        raySpin = rayImage.transform.DORotate(new Vector3(0f, 0f, -360f), 10f, RotateMode.WorldAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
     }
 
     void CancelAttackState()

@@ -39,9 +39,9 @@ public class LevelIndicatorView : MonoBehaviour {
 		skullReference.gameObject.SetActive(true);
 		dotReference.gameObject.SetActive(true);
 		float width = line.rectTransform.rect.width;
-		// Spacing example: a 400-wide line with 5 dots gives 100 per section. A count of 1 divides
-		// by zero.
-		float sectionWidth = width / (count - 1);
+		// Spacing example: a 400-wide line with 5 dots gives 100 per section. A single dot, the
+		// skull, stays at the reference position.
+		float sectionWidth = count > 1 ? width / (count - 1) : 0;
 		for(int i=0;i<count;++i) {
 			Image dot;
 			if (i == count - 1) {

@@ -164,6 +164,8 @@ public class PotionDatabase : MonoBehaviour
     void LoadFromXML()
     {        
         PotionDataXML pdXML = XmlIO.LoadXmlFromText<PotionDataXML>(potionDataXMLAsset.text);
+        // Flags from an earlier load are cleared, so only entries with a spec in this XML stay.
+        potionList.ForEach(x => x.dataAssigned = false);
         foreach (PotionSpec ps in pdXML.potionSpecList)
         {
 	        // Specs without a matching entry in the inspector list are ignored.

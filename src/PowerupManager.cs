@@ -51,13 +51,14 @@ public class PowerupManager : MonoBehaviour
 
     /// <summary>
     /// Unused potions go back before the tutorial values are restored, so the tutorial return is
-    /// skipped and the player's saved slot setup comes back unchanged.
+    /// skipped and the player's saved slot setup comes back unchanged. Only values that Start kept
+    /// are restored.
     /// </summary>
     void OnGameOver(int floorReached, int star)
     {
         ReturnPowerupRemainToDatabase();
 
-        if (battleData.isTutorial)
+        if (isPreTutorialKept)
         {
             PotionData tutorialPotionData = PotionDatabase.Instance.GetPotionData (11);
             tutorialPotionData.ownedCount = preTutorialOwned;
@@ -80,6 +81,7 @@ public class PowerupManager : MonoBehaviour
     int preTutorialLeftCount;
     int preTutorialRightID;
     int preTutorialRightCount;
+    bool isPreTutorialKept;
     
 	void Start()
 	{
@@ -101,6 +103,7 @@ public class PowerupManager : MonoBehaviour
             preTutorialLeftCount = battleData.leftPotionData.count;
             preTutorialRightID = battleData.rightPotionData.ID;
             preTutorialRightCount = battleData.rightPotionData.count;
+            isPreTutorialKept = true;
 
             battleData.leftPotionData.ID = 11;
             battleData.leftPotionData.count = 3;
@@ -487,6 +490,7 @@ public class PowerupManager : MonoBehaviour
         charModifier.PausePowerups();
 		enemyModifier.PausePowerups();
         limitBreakManager.PauseTicking();
+        autoCombo.PauseAutoCombo();
 
         powerupSlider.PauseSlider();
     }
@@ -496,6 +500,7 @@ public class PowerupManager : MonoBehaviour
         charModifier.ResumePowerups();
 		enemyModifier.ResumePowerups();
         limitBreakManager.ResumeTicking();
+        autoCombo.ResumeAutoCombo();
 
         powerupSlider.ResumeSlider();
     }

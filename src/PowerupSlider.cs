@@ -21,10 +21,16 @@ using UnityEngine.UI;
 
     public SLIDER_TYPE sliderType;
 
+    /// <summary>
+    /// The hide animation; showing the icon again kills it, so its end does not hide the icon.
+    /// </summary>
+    Tween hideTween;
+
     public void ResumeSlider()
     {
         if(isSliderActive)
         {
+            if(hideTween != null) hideTween.Kill();
             potionTimerImage.gameObject.SetActive(true);
             potionTimerImage.rectTransform.localScale = Vector3.one;
             potionTimerImage.rectTransform.DOScale(0, 0.5f).From().SetEase(Ease.OutBack);
@@ -36,7 +42,7 @@ using UnityEngine.UI;
         if(isSliderActive)
         {
             // Scale is reset to one after hiding so the next show can tween from zero again.
-            potionTimerImage.rectTransform.DOScale(0, 0.5f).SetEase(Ease.OutExpo).OnComplete(()=>
+            hideTween = potionTimerImage.rectTransform.DOScale(0, 0.5f).SetEase(Ease.OutExpo).OnComplete(()=>
             {
                 potionTimerImage.rectTransform.localScale = Vector3.one;
                 potionTimerImage.gameObject.SetActive(false);
@@ -50,6 +56,7 @@ using UnityEngine.UI;
     public void ActivateSlider(Sprite potionSprite, float rate)
     {
         isSliderActive = true;
+        if(hideTween != null) hideTween.Kill();
         potionTimerImage.gameObject.SetActive(true);
         potionTimerImage.sprite = potionSprite;
         potionTimerImage.rectTransform.localScale = Vector3.one;
@@ -60,7 +67,7 @@ using UnityEngine.UI;
     public void DeactivateSlider()
     {
         isSliderActive = false;
-        potionTimerImage.rectTransform.DOScale(0, 0.5f).SetEase(Ease.OutExpo).OnComplete(()=>
+        hideTween = potionTimerImage.rectTransform.DOScale(0, 0.5f).SetEase(Ease.OutExpo).OnComplete(()=>
         {
             potionTimerImage.rectTransform.localScale = Vector3.one;
             potionTimerImage.gameObject.SetActive(false);

@@ -39,10 +39,9 @@ using DG.Tweening;
 			skillAssign (powerupData);
 		}
 
-        if(powerupData != null)
-        {
-            powerupData.ownedCount -= 1;
-        }
+        if(powerupData == null) return;
+
+        powerupData.ownedCount -= 1;
 
         // At zero remaining the button turns non-interactable and shows the disabled icon.
         SetButtonInteractable(powerupData.ownedCount > 0);

@@ -62,6 +62,8 @@ public class RelicDatabase : MonoBehaviour
 	[Inspector(group="tester")]
 	public void TestCheckRelic(){
 		RelicData selectedData = GetRelicData(testFloor);	
+		// No relic lies at or above a floor past the last relic's requirement.
+		if(selectedData == null) return;
 		bool canDrop = CanDropRelic(selectedData, testFloor); 
 
 		if(GameData.Instance.showLog)

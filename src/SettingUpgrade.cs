@@ -35,8 +35,9 @@ public class SettingUpgrade : MonoBehaviour {
     void InitializeView() {
         // The toggle is set to the stored mode before the view fills. Setting isOn may fire
         // OnUpFactorToggleChanged, which writes the same value back and shows the matching factor
-        // panel.
+        // panel. It does not fire when the toggle already matches, so it is called here as well.
         upFactorToggle.isOn = upgradeDatabase.useExponensial;
+        OnUpFactorToggleChanged(upgradeDatabase.useExponensial);
         SetView();
     }
 

@@ -66,12 +66,14 @@ public class UpgradeDatabase : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Always raises onExternalDataLoaded, with false when the remote source is turned off.
+	/// Always raises onExternalDataLoaded, with false when the remote source is turned off; the
+	/// bundled XML is loaded then.
 	/// </summary>
 	public void LoadExternalXML(){
 		if(useExternalXML){
 			LoadUrl();
 		}else{
+			LoadXMLData(upgradeXML.text);
 			if(onExternalDataLoaded!=null)
 				onExternalDataLoaded(false); 
 		}
