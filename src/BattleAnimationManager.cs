@@ -85,8 +85,7 @@ public class BattleAnimationManager : MonoBehaviour {
 
 	public void AnimateNewZoneText (int currentFloor, TweenCallback onComplete){
 		// Floors are counted from 0 internally, so floor 0 shows as "zone 1".
-		int _floor = currentFloor + 1;
-		newZoneText.text = "zone " + _floor;
+		newZoneText.text = "zone " + (currentFloor + 1);
 
 		// Scale is reset before the From tween because From animates from 0 to the current scale;
 		// a view left part-scaled would end at that size.
@@ -109,9 +108,9 @@ public class BattleAnimationManager : MonoBehaviour {
 		// Every 5 floors form one area, and names wrap around the list, e.g. floor 12 gives index
 		// 2; with 3 names floor 17 gives 3 % 3 = 0. An empty zoneNames list makes the modulo
 		// divide by zero.
-		int _floor = currentFloor / 5;
-		_floor %= BattleData.Instance.zoneNames.Count;
-		newAreaText.text = BattleData.Instance.zoneNames[_floor];
+		int zoneIndex = currentFloor / 5;
+		zoneIndex %= BattleData.Instance.zoneNames.Count;
+		newAreaText.text = BattleData.Instance.zoneNames[zoneIndex];
 
 		this.newAreaView.transform.localScale = Vector3.one;
 		this.newAreaView.gameObject.SetActive (true);
@@ -232,9 +231,7 @@ public class BattleAnimationManager : MonoBehaviour {
 
 	void OnComboStep(float damage){
 		
-		float _damage = damage;
-
-		enemyManager.DoDamage (_damage);
+		enemyManager.DoDamage (damage);
 		SfxHelper.Instance.PlaySfx("combo"+comboSfxIndex, 1f);
 		comboSfxIndex++;
 		// Cycles combo sound names from combo0 up to comboSfxCount-1. If comboSfxCount is 0 the
@@ -244,7 +241,7 @@ public class BattleAnimationManager : MonoBehaviour {
 		}
 
 		BattleEffectManager.instance.PlayEffect ("combo");
-		damageTextSpawner.SpawnEnemyDamageText(_damage, DamageTextSpawner.ENEMY_DAMAGE_TYPE.COMBO);
+		damageTextSpawner.SpawnEnemyDamageText(damage, DamageTextSpawner.ENEMY_DAMAGE_TYPE.COMBO);
 
 		enemyViewManager.AnimateEnemyAttacked(() =>{});
 	}
