@@ -745,8 +745,7 @@ public class BattleManager : MonoBehaviour
 
         currentComboCount = currentCombo.comboCount;
 
-        int typeCount = 0;
-        typeCount = currentCombo.typeCount;
+        int typeCount = currentCombo.typeCount;
 
         // Random.Range with int arguments excludes the upper bound, hence the +1 so maxTrap can be
         // rolled. Example: minTrap 0 and maxTrap 2 yield 0, 1 or 2 traps.
