@@ -36,9 +36,9 @@ public class DropChanceDatabase : MonoBehaviour {
 	/// </summary>
 	public RARITY GetDailyEggRarity(int floorLevel){
 		DropChanceData dcd=GetCurrentFloorDropChanceData(floorLevel);
-		float cumulativeCommonUncommon=dcd.chanceOfCommonEgg;
-		float cumulative=cumulativeCommonUncommon+dcd.chanceOfUncommonEgg;
-		float cumulativeRare=cumulative+dcd.chanceOfRareEgg;
+		float cumulativeCommon=dcd.chanceOfCommonEgg;
+		float cumulativeUncommon=cumulativeCommon+dcd.chanceOfUncommonEgg;
+		float cumulativeRare=cumulativeUncommon+dcd.chanceOfRareEgg;
 		float cumulativeEpic=cumulativeRare+dcd.chanceOfEpicEgg;
 		float cumulativeLegendary=cumulativeEpic+dcd.chanceOfLegendaryEgg;
 		float total=dcd.TotalChances;
@@ -47,8 +47,8 @@ public class DropChanceDatabase : MonoBehaviour {
 		// to COMMON.
 		float randomEgg=UnityEngine.Random.Range(0, total);
 
-		if(randomEgg<cumulativeCommonUncommon) return RARITY.COMMON;
-		else if(randomEgg<cumulative) return RARITY.UNCOMMON;
+		if(randomEgg<cumulativeCommon) return RARITY.COMMON;
+		else if(randomEgg<cumulativeUncommon) return RARITY.UNCOMMON;
 		else if(randomEgg<cumulativeRare) return RARITY.RARE;
 		else if(randomEgg<cumulativeEpic) return RARITY.EPIC;
 		else if(randomEgg<cumulativeLegendary) return RARITY.LEGENDARY;
