@@ -102,8 +102,7 @@ namespace Ixdeza.Module.Achievements {
 		/// </summary>
 		public void LoadAchieveableValues(){
 			foreach (Achieveable ach in achievementXML.valueLists.Values) {
-				int savedValue = ObscuredPrefs.GetInt ("achievable" + ach.key, 0);
-				ach.value = savedValue;
+				ach.value = ObscuredPrefs.GetInt ("achievable" + ach.key, 0);
 			}
 		}
 
@@ -126,8 +125,7 @@ namespace Ixdeza.Module.Achievements {
 			foreach (AchievementData ad in achievementXML.achievements) {
 				if (ad.unlocked == false && ad.achievable.Equals(achievable)) {
 					Achieveable achievedAchievable = achievementXML.GetAchieveable (ad.achievable);
-					int currValue = achievedAchievable.value;
-					ad.currValue = currValue;
+					ad.currValue = achievedAchievable.value;
 
 					CompareAndSetUnlocked (ad);
 
@@ -160,8 +158,7 @@ namespace Ixdeza.Module.Achievements {
 
 		private void CheckAchievement(AchievementData ad){
 			Achieveable achievedAchievable = achievementXML.GetAchieveable (ad.achievable);
-			int currValue = achievedAchievable.value;
-			ad.currValue = currValue;
+			ad.currValue = achievedAchievable.value;
 
 			CompareAndSetUnlocked (ad);
 
