@@ -146,8 +146,7 @@ public class HatcheryManager : BaseWindow
 
     MonsterData GetMonsterToHatch(RARITY rarity)
     {
-        List<MonsterData> list = null;
-        list = MonsterDatabase.Instance.GetListByRarity(rarity);
+        List<MonsterData> list = MonsterDatabase.Instance.GetListByRarity(rarity);
         if(list.Count == 0)
         {
             return null;
