@@ -21,7 +21,7 @@ public class GridCreator<T> where T : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
 
-            T itemClone = (T)MonoBehaviour.Instantiate(reference);
+            T itemClone = MonoBehaviour.Instantiate(reference);
 
             itemClone.transform.SetParent(gridParent.transform);
             // SetParent keeps world scale, so the local scale is reset to match the grid.
