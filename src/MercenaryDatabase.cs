@@ -78,7 +78,7 @@ public class MercenaryDatabase : MonoBehaviour {
         {
             if(mercenaryList.FindAll(x=>x.ID==m.ID).Count>1)
             {
-                if ((bool)GameData.Instance.showLog)
+                if (GameData.Instance.showLog)
                 {
                     Debug.LogError("duplicate ID found [ID:" + m.ID + "]");
                 }
@@ -88,7 +88,7 @@ public class MercenaryDatabase : MonoBehaviour {
 
         if(!foundDuplicate)
         {
-            if ((bool)GameData.Instance.showLog)
+            if (GameData.Instance.showLog)
             {
                 Debug.Log("no duplicate found!");
             }
@@ -125,7 +125,7 @@ public class MercenaryDatabase : MonoBehaviour {
             //this indicate a faulty data inside the xml
             if (data == null)
             {
-                if ((bool)GameData.Instance.showLog)
+                if (GameData.Instance.showLog)
                 {
                     Debug.LogError("mercenary id not found:" + m.ID);
                 }
@@ -224,7 +224,7 @@ public class MercenaryDatabase : MonoBehaviour {
         foreach (MercenaryData m in mercenaryList)
         {
             //we can't save a boolean value so we convert it to int
-            int value = ((bool)m.unlocked == true ? 1 : 0);
+            int value = (m.unlocked == true ? 1 : 0);
             int hasEggReward = m.hasEggReward == true ? 1 : 0;
             //save value
             ObscuredPrefs.SetInt("mercenary" + m.ID + "UnlockData", value);
