@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -115,12 +114,9 @@ public class SettingManager : MonoBehaviour {
 
     public void ResetTownTutorial() {
         TownTutorialManager.ClearTutorialFlags();
-        Dictionary<RARITY, CodeStage.AntiCheat.ObscuredTypes.ObscuredInt> key;
-        key = GameData.Instance.totalEggData;
-        RARITY index = RARITY.COMMON;
         // Grants one common egg alongside the flag reset, and the potion with id 11 is zeroed
         // below.
-        key[index] = key[index] + 1;
+        GameData.Instance.totalEggData[RARITY.COMMON]++;
 
         PotionData monStone = PotionDatabase.Instance.GetPotionData(11);
         monStone.ownedCount = 0;
