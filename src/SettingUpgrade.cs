@@ -125,57 +125,57 @@ public class SettingUpgrade : MonoBehaviour {
     /// </summary>
     void SetLong(string input, ref long valueToChange) {
         long newVal = valueToChange;
-        bool b = long.TryParse(input, out newVal);
-        valueToChange = b ? newVal : valueToChange;
+        bool parsed = long.TryParse(input, out newVal);
+        valueToChange = parsed ? newVal : valueToChange;
         SetView();
     }
 
     void SetLong(string input, ref CodeStage.AntiCheat.ObscuredTypes.ObscuredLong valueToChange) {
         long newVal = valueToChange;
-        bool b = long.TryParse(input, out newVal);
-        valueToChange = b ? (CodeStage.AntiCheat.ObscuredTypes.ObscuredLong)newVal : valueToChange;
+        bool parsed = long.TryParse(input, out newVal);
+        valueToChange = parsed ? (CodeStage.AntiCheat.ObscuredTypes.ObscuredLong)newVal : valueToChange;
         SetView();
     }
 
     void SetFloat(string input, ref float valueToChange) {
         float newVal = valueToChange;
-        bool b = float.TryParse(input, out newVal);
-        valueToChange = b ? newVal : valueToChange;
+        bool parsed = float.TryParse(input, out newVal);
+        valueToChange = parsed ? newVal : valueToChange;
         SetView();
     }
 
     void SetFloat(string input, ref CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat valueToChange) {
         float newVal = valueToChange;
-        bool b = float.TryParse(input, out newVal);
-        valueToChange = b ? (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)newVal : valueToChange;
+        bool parsed = float.TryParse(input, out newVal);
+        valueToChange = parsed ? (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)newVal : valueToChange;
         SetView();
     }
 
     void SetInt(string input, ref int valueToChange) {
         int newVal = valueToChange;
-        bool b = int.TryParse(input, out newVal);
-        valueToChange = b ? newVal : valueToChange;
+        bool parsed = int.TryParse(input, out newVal);
+        valueToChange = parsed ? newVal : valueToChange;
         SetView();
     }
 
     void SetInt(string input, ref CodeStage.AntiCheat.ObscuredTypes.ObscuredInt valueToChange) {
         int newVal = valueToChange;
-        bool b = int.TryParse(input, out newVal);
-        valueToChange = b ? (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)newVal : valueToChange;
+        bool parsed = int.TryParse(input, out newVal);
+        valueToChange = parsed ? (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)newVal : valueToChange;
         SetView();
     }
 
     void SetDouble(string input, ref double valueToChange) {
         double newVal = valueToChange;
-        bool b = double.TryParse(input, out newVal);
-        valueToChange = b ? newVal : valueToChange;
+        bool parsed = double.TryParse(input, out newVal);
+        valueToChange = parsed ? newVal : valueToChange;
         SetView();
     }
 
     void SetDouble(string input, ref CodeStage.AntiCheat.ObscuredTypes.ObscuredDouble valueToChange) {
         double newVal = valueToChange;
-        bool b = double.TryParse(input, out newVal);
-        valueToChange = b ? (CodeStage.AntiCheat.ObscuredTypes.ObscuredDouble)newVal : valueToChange;
+        bool parsed = double.TryParse(input, out newVal);
+        valueToChange = parsed ? (CodeStage.AntiCheat.ObscuredTypes.ObscuredDouble)newVal : valueToChange;
         SetView();
     }
 }
