@@ -132,8 +132,7 @@ public class RetryPopupManager : MonoBehaviour
         // the countdown keeps running.
         if (GameData.Instance.totalCoin - battleData.retryPrice >= 0)
         {
-            var coin = GameData.Instance;
-            coin.totalCoin -= battleData.retryPrice;
+            GameData.Instance.totalCoin -= battleData.retryPrice;
             SetTotalCoinValue();
 
             OnRetrySucceed();
