@@ -229,12 +229,12 @@ public class TownViewControl : MonoBehaviour
     /// </summary>
     public void OnValueChanged(Vector2 value)
     {
-        Vector3 castlePos = ground.position;
+        Vector3 groundPos = ground.position;
         Vector3 backgroundPos = background.position;
         Vector3 foregroundPos = foreground.position;
 
-        backgroundPos.x = castlePos.x * bgFactor;
-        foregroundPos.x = castlePos.x * foreGroundFactor;
+        backgroundPos.x = groundPos.x * bgFactor;
+        foregroundPos.x = groundPos.x * foreGroundFactor;
 
         background.position = backgroundPos;
         foreground.position = foregroundPos;
