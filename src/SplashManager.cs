@@ -51,7 +51,7 @@ public class SplashManager : MonoBehaviour
 		UpgradeDatabase.Instance.LoadExternalXML ();
 
 		// Set after the loads begin. The language comes from the saved default.
-		I2.Loc.LocalizationManager.CurrentLanguage = (string) GameData.Instance.defaultLanguage;
+		I2.Loc.LocalizationManager.CurrentLanguage = GameData.Instance.defaultLanguage;
 	}
 	#region asset load
 	void OnBattleDataInitialized(bool success)
