@@ -40,7 +40,7 @@ public class StartPopup : MonoBehaviour
         var rightSwordRot = rightSword.rectTransform.DORotate(new Vector3(0, 0, -swordAngle), swordDuration).From().SetEase(swordRotateEase);
 
         var battleScaling = battleImage.transform.DOScale(0, battleScaleDuration).From().SetEase(Ease.OutElastic);
-        var fadeOutAssign = battleImage.transform.DOScale(0, outDuration).SetEase(Ease.InBack);
+        var fadeOutBattle = battleImage.transform.DOScale(0, outDuration).SetEase(Ease.InBack);
 
         var leftFadeOut = leftSword.DOFade(0, outDuration);
         var rightFadeOut = rightSword.DOFade(0, outDuration);
@@ -64,7 +64,7 @@ public class StartPopup : MonoBehaviour
 
             .AppendInterval(battleIntervalTime)
 
-            .Join(fadeOutAssign)
+            .Join(fadeOutBattle)
             .Join(leftFadeOut)
             .Join(rightFadeOut)
             
