@@ -87,7 +87,7 @@ public class BossWarning : MonoBehaviour {
 		sqn.Join(tween2b).Join(tween7).Join(tween8).Join(tween9);
 		sqn.AppendCallback(()=> {
 			// Music is not resumed during the tutorial.
-			if (!(bool)BattleData.Instance.isTutorial) {
+			if (!BattleData.Instance.isTutorial) {
 				BGMHelper.Instance.ReplayLastBGM();
 			}
 			HideWarning();

@@ -246,7 +246,7 @@ public class GameData : MonoBehaviour {
 
         // In debug mode the debug value replaces the egg defaults, but only for keys never saved
         // before, because stored values still win in the reads below.
-        if ((bool)isDebug == true)
+        if (isDebug == true)
         {
             defaultEggCommon = debugValue;
             defaultEggUncommon = debugValue;
@@ -487,7 +487,7 @@ public class GameData : MonoBehaviour {
     /// Overwrites the stars for this floor, adding the floor if it is new; no minimum or maximum is
     /// enforced here.
     /// </summary>
-    public void SetFloorStart(int floor, int star)
+    public void SetFloorStar(int floor, int star)
     {
         //check if key doesn't exist
         if (!floorStars.ContainsKey(floor))

@@ -58,7 +58,7 @@ public class MercenaryManager : BaseWindow
     public bool IsFirstMercenaryUnlocked()
     {
         RefreshUnlocks();
-        return MercList.Count > 0 && (bool)MercList[0].unlocked;
+        return MercList.Count > 0 && MercList[0].unlocked;
     }
 
     public bool HasAnyFinishedMercenary()

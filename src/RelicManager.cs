@@ -13,7 +13,7 @@ public class RelicManager : BaseWindow
 
     public void CheckRelicCompleted()
     {
-        if ((bool)GameData.Instance.isAllRelicCompleted || !RelicDatabase.Instance.IsRelicCompleted())
+        if (GameData.Instance.isAllRelicCompleted || !RelicDatabase.Instance.IsRelicCompleted())
         {
             return;
         }

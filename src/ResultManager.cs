@@ -75,7 +75,7 @@ public class ResultManager : MonoBehaviour
             if (starGained > oldStar)
             {
                 gameData.accumulatedStars += starGained - oldStar;
-                gameData.SetFloorStart(currentFloor, starGained);
+                gameData.SetFloorStar(currentFloor, starGained);
             }
             gameData.maxFloorReached = Mathf.Max(gameData.maxFloorReached, currentFloor);
         }
